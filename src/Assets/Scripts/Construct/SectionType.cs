@@ -1,0 +1,11 @@
+namespace Construct
+{
+    public enum SectionType
+    {
+        None,
+        Ground,
+        Wall,
+        Center,
+        InWater
+    }
+}

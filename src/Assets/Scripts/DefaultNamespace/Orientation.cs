@@ -1,0 +1,10 @@
+namespace DefaultNamespace
+{
+    enum Orientation
+    {
+        Left,
+        Right,
+        Up,
+        Down,
+    }
+}

@@ -1,0 +1,11 @@
+namespace InteractableDescription.Enums
+{
+    public enum DescriptionType
+    {
+        None,
+        Simple,
+        Quest,
+        Link,
+        Item
+    }
+}

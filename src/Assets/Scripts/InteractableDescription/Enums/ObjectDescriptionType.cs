@@ -1,0 +1,11 @@
+namespace InteractableDescription.Enums
+{
+    public enum ObjectDescriptionType
+    {
+        None,
+        Standart,
+        Link,
+        Quest,
+        Inventory
+    }
+}

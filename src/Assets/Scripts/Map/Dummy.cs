@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Survival.Map
+{
+    public class Dummy : MonoBehaviour
+    {
+        public void SetPosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Other.Enums
+{
+    public enum DayState
+    {
+        None,
+        Day,
+        Night
+    }
+}

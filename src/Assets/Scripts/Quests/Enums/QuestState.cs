@@ -1,0 +1,11 @@
+namespace Quests.Enums
+{
+    public enum QuestState
+    {
+        None,
+        Awake,
+        Start,
+        Finished,
+        Done
+    }
+}

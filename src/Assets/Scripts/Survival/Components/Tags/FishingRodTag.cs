@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Survival.Components.Tags
+{
+	public class FishingRodTag : MonoBehaviour
+	{
+	}
+}

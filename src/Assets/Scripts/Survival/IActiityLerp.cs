@@ -1,0 +1,9 @@
+namespace Survival
+{
+    public interface IActivityLerp : IActivity
+    {
+        bool IsUse();
+        float Press();
+        void Release();
+    }
+}

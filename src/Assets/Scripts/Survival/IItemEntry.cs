@@ -1,0 +1,8 @@
+namespace Survival
+{
+    public interface IItemEntry
+    {
+        string Uid { get; }
+        int Count { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival
+{
+    public interface IPlayerDetect
+    {
+        void PlayerDetect(bool result);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Survival.Models
+{
+    public enum ToolsAudioState
+    {
+        None,
+        InAction,
+        Action,
+        DoneOutAction,
+        FailOutAction
+    }
+}

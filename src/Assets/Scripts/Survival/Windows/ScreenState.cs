@@ -1,0 +1,12 @@
+namespace Survival.Windows
+{
+    public enum ScreenState
+    {
+        None,
+        Backpack,
+        Crafting,
+        Pause,
+        Swimming,
+        Station
+    }
+}

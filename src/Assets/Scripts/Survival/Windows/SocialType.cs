@@ -1,0 +1,9 @@
+namespace Survival.Windows
+{
+    public enum SocialType
+    {
+        CommonSocial,
+        Instagram,
+        Telegram
+    }
+}

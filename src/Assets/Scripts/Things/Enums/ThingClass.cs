@@ -1,0 +1,17 @@
+namespace Things.Enums
+{
+    public enum ThingClass
+    {
+        Trash,
+        Food,
+        Consumable,
+        Tools,
+        Weapon,
+        Build,
+        Resources,
+        Hat,
+        Cape,
+        Pants,
+        Boots
+    }
+}

@@ -1,0 +1,8 @@
+namespace UiParticles
+{
+    public enum UiParticleRenderMode
+    {
+        Billboard,
+        StreachedBillboard
+    }
+}

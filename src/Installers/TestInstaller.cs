@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Installers {
+	public class TestInstaller : MonoInstaller {
+		public override void InstallBindings() {
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Quests;
+using Zenject;
+
+namespace InteractableInterface.Signals
+{
+    public class RegisterInteractable : Signal<List<SelectSteps>, RegisterInteractable>
+    {
+        
+    }
+}

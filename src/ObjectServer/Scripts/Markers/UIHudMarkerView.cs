@@ -1,0 +1,166 @@
+using System.Collections;
+using System.Collections.Generic;
+using Acme.Gui.Abstractions;
+using InteractableInterface.Signals;
+using InteractableInterface.StandartView;
+using Markers.Models;
+using Survival;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Widgets.UI.Button;
+using UnityEngine;
+using Zenject;
+
+
+namespace Markers
+{
+    public class UIHudMarkerView : AbstractPanel
+    {
+        [SerializeField] private UIMarkerPanel _marker;
+        [Inject] private Movement _movement;
+        [Inject] private UiPointer _uiPointer;
+        [Inject] private UpdateInterfaceTree _updateInterfaceTree;
+        private Transform _player;
+        private Vector3 _lookDirection;
+        private Vector3 _uiDirection;
+        private Vector3 _vector3;
+        private Vector3 _vector3Max;
+        private Vector3 _vector3Min;
+        private float _vectorLenght;
+        private float _circleRad;
+        private float _dot;
+        private bool _update;
+        private Camera _cam;
+        private Dictionary<string, UIMarkerPanel> _objects = new Dictionary<string, UIMarkerPanel>();
+        private List<Marker> _markers = new List<Marker>();
+        private Coroutine _routineWaitUpdate;
+        private bool _updateTree;
+
+        private void Start()
+        {
+            _cam = Camera.main;
+            _player = _cam.transform;
+
+            var half = _marker.Size / 2f;
+            _vector3Max = _uiPointer.UiPosition + new Vector3(_uiPointer.UiPosition.x - half,
+                              _uiPointer.UiPosition.y - half);
+            _vector3Min = _uiPointer.UiPosition - new Vector3(_uiPointer.UiPosition.x - half,
+                              _uiPointer.UiPosition.y - half);
+
+            _circleRad = (_vector3Max - _uiPointer.UiPosition).sqrMagnitude;
+            if (_updateTree)
+            {
+                UpdateTree();
+                _updateTree = false;
+            }
+        }
+
+        public void OnCreate(Marker marker)
+        {
+            var ui = Instantiate(_marker, transform, false);
+            var uiComponent = ui.transform.GetComponent<InteractableComponentMarker>();
+            uiComponent.SetComponentUid(marker);
+            ui.SetIcon(marker.Icon);
+            if (marker.OnClick != null)
+                ui.GetComponent<UISimpleButton>().Listen(marker.OnClick);
+            _objects.Add(marker.Uid, ui);
+            _markers.Add(marker);
+            if (gameObject.activeInHierarchy)
+                UpdateTree();
+            else
+                _updateTree = true;
+        }
+
+        private void UpdateTree()
+        {
+            if (_routineWaitUpdate == null)
+                _routineWaitUpdate = StartCoroutine(UpdateInteractableTree());
+        }
+
+        public void OnRemove(Marker marker)
+        {
+            _markers.Remove(marker);
+            _objects[marker.Uid].Destroy();
+            _objects.Remove(marker.Uid);
+            if (_routineWaitUpdate == null)
+                _routineWaitUpdate = StartCoroutine(UpdateInteractableTree());
+        }
+
+        private IEnumerator UpdateInteractableTree()
+        {
+            yield return new WaitForEndOfFrame();
+            _updateInterfaceTree.Fire();
+            _routineWaitUpdate = null;
+        }
+
+        public void LateUpdate()
+        {
+            _update = !_update;
+            if (!_update) return;
+
+            foreach (var marker in _markers)
+            {
+                var dittance = Vector3.Distance(_player.position, marker.Position);
+                if (!marker.Less)
+                {
+                    if (dittance < marker.DrawDistance)
+                        DisableMarker(marker.Uid);
+                    else
+                        DrawMarker(marker);
+                }
+                else
+                {
+                    if (dittance > marker.DrawDistance)
+                        DisableMarker(marker.Uid);
+                    else
+                        DrawMarker(marker);
+                }
+            }
+        }
+
+        private void DisableMarker(string uid)
+        {
+            var target = _objects[uid];
+            if (target.gameObject.activeSelf)
+            {
+                target.Deactivate();
+            }
+        }
+
+        private void DrawMarker(Marker marker)
+        {
+            var target = _objects[marker.Uid];
+            if (!target.gameObject.activeSelf)
+            {
+                target.Activate();
+            }
+
+            _vector3 = _uiPointer.WorldToScreenPoint(marker.Position);
+            _lookDirection = marker.Position - _player.transform.position;
+            _dot = Vector3.Dot(_player.forward, _lookDirection.normalized);
+            if (_dot > 0f)
+            {
+                _objects[marker.Uid].Activate();
+                _objects[marker.Uid].SetPosition(_vector3);
+            }
+            else if (_dot < 0f && marker.IsAlwaysVisible)
+            {
+                _uiDirection = _vector3 -
+                               _uiPointer.UiPosition;
+                _uiDirection.z = 0; //убираем z координату
+                _vectorLenght = _uiDirection.sqrMagnitude > _circleRad
+                    ? 1f
+                    : _circleRad /
+                      _uiDirection.sqrMagnitude;
+                _vector3 = _uiPointer.UiPosition - _uiDirection * _vectorLenght;
+                _vector3 = UiPointer.ClampVector(_vector3, _vector3Min, _vector3Max);
+                _objects[marker.Uid].Activate();
+                _objects[marker.Uid].SetPosition(_vector3);
+            }
+            else
+            {
+                _objects[marker.Uid].Deactivate();
+            }
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using LoadLevelManager.Signals;
+using Observer.Interfaces;
+using Observer.Models;
+using Survival;
+using Zenject;
+
+namespace Observer
+{
+    public class ObserverManager
+    {
+        private readonly UnLoadLevel _unLoadLevel;
+
+        private Dictionary<Type, Dictionary<string, object>> _typesObservable = new Dictionary<Type, Dictionary<string, object>>();
+
+        public ObserverManager(UnLoadLevel unLoadLevel)
+        {
+            _unLoadLevel = unLoadLevel;
+        }
+
+        public void RegisterObservable<T>(Observable<T> obj)
+        {
+            if (obj.DisposeInNewScene)
+            {
+                _unLoadLevel.Listen((() => Remove<T>(obj.Uid)));
+            }
+
+            if (_typesObservable.ContainsKey(typeof(T)))
+            {
+                if (_typesObservable[typeof(T)].ContainsKey(obj.Uid))
+                {
+                    D.Warning($"[ObserverManager] Dublicate key added: {obj.Uid}");
+                    _typesObservable[typeof(T)][obj.Uid] = obj;
+                }
+                else
+                {
+                    _typesObservable[typeof(T)].Add(obj.Uid, obj);
+                }
+            }
+            else
+            {
+                var newValue = new Dictionary<string, object> {{obj.Uid, obj}};
+                _typesObservable.Add(typeof(T), newValue);
+            }
+        }
+
+        public void RegisterObservables<T>(params Observable<T>[] objects)
+        {
+            if (_typesObservable.ContainsKey(typeof(T)))
+            {
+                foreach (var observable in objects)
+                {
+                    _typesObservable[typeof(T)].Add(observable.Uid, observable);
+                }
+            }
+            else
+            {
+                var newValue = new Dictionary<string, object>();
+                foreach (var observable in objects)
+                {
+                    newValue.Add(observable.Uid, observable);
+                }
+
+                _typesObservable.Add(typeof(T), newValue);
+            }
+        }
+
+        public IObserver<T> GetObserver<T>(string uid)
+        {
+            if (_typesObservable.ContainsKey(typeof(T)) == false)
+            {
+                RegisterObservable(new Observable<T>(uid));
+            }
+            else if (_typesObservable[typeof(T)].ContainsKey(uid) == false)
+            {
+                RegisterObservable(new Observable<T>(uid));
+            }
+
+            return (IObserver<T>) _typesObservable[typeof(T)][uid];
+        }
+
+        private void Remove<T>(string uid)
+        {
+            _typesObservable[typeof(T)].Remove(uid);
+        }
+    }
+}

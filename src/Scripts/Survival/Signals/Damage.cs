@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class Damage : Signal<string, int, Damage> {}//Status uid, damage
+}

@@ -1,0 +1,10 @@
+using ECS.Entities;
+using UnityEngine;
+using Actions.Execution.Signals;
+
+namespace Survival.UIController
+{
+    public class LocationController
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using System;
+
+namespace Survival.Models
+{
+    [Serializable]
+    public class ToolsAudio
+    {
+        public ToolsAudioState AudioState;
+        public AudioClip[] Clips;
+    }
+}

@@ -1,0 +1,7 @@
+using Zenject;
+using Things.Models;
+
+namespace Survival.Signals
+{
+	public class AddItemMessage : Zenject.Signal<ThingType, int, AddItemMessage> {}
+}

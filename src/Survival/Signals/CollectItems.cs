@@ -1,0 +1,7 @@
+using Zenject;
+using Things.Models;
+
+namespace Survival.Signals
+{
+	public class CollectItems : Signal<string, Item, int, CollectItems> {}//StationInstance uid
+}

@@ -1,0 +1,7 @@
+using Zenject;
+using Containers.Models;
+
+namespace Survival.Signals
+{
+	public class ItemCrafted : Signal<ItemCrafted> {}
+}

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Acme.Helpers;
-using Construct.Providers;
-using Construct.View;
 using Containers.Controllers;
-using Things.Controllers;
 using Things.Models;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Containers.Models;
 using Things.Models;
 using Zenject;
 using UnityEngine;
-using Things.Controllers;
 
 namespace Containers.Controllers
 {

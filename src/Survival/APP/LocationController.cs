@@ -1,6 +1,4 @@
-using ECS.Entities;
 using UnityEngine;
-using Actions.Execution.Signals;
 
 namespace Survival.UIController
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Things.Models;
 using Things.Enums;
+using ItemEntry = Survival.Models.ThingEntry;
 
 namespace Survival.Models
 {

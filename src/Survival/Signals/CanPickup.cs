@@ -1,6 +1,5 @@
 using Survival.Components;
 using Zenject;
-using UnityEngine.Rendering;
 
 namespace Survival.Signals
 {

@@ -14,7 +14,7 @@ namespace Survival.UIController
         [SerializeField] private string[] Uids;
         [Inject]
         private ObserverManager _observerManager;
-        private IObserver<string> _state;
+        private Observer.Interfaces.IObserver<string> _state;
         private bool _show;
 
         private void Start()

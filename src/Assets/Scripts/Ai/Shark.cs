@@ -12,7 +12,6 @@ using Statistics;
 using Survival.Components;
 
 using Survival.Views;
-using Tools;
 using UnityEngine;
 using Zenject;
 using System.Linq;

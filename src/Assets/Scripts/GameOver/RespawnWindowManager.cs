@@ -15,6 +15,7 @@ using Statistics;
 using Statistics.Models;
 using Survival.Controllers;
 using Survival.GameOver;
+using Things.Models;
 using UnityEngine;
 using Zenject;
 

@@ -9,7 +9,6 @@ using Survival.Windows;
 using Things;
 using Zenject;
 using Acme.Foundation;
-using Construct.Signals;
 using Markers.Signals;
 using Quests.Signals;
 using Survival;
@@ -30,15 +29,11 @@ using Construct.Model;
 using Other;
 using Setting.Models;
 using Survival.Signals;
-using Survival.Training;
-using Survival.Training.Signals;
 using Survival.Windows.Panels;
-using Survival.Windows.Signals;
 using InteractableInterface;
 using InteractableInterface.Signals;
 using Survival.Ux;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.Impl;
 
 namespace Installers
 {

@@ -48,7 +48,7 @@ namespace Installers
 
 		[Header("Raycaster")]
 		[SerializeField] private Pickup.Settings  _pickupSettings;
-		[SerializeField] private Station.Settings _stationSettings;
+		[SerializeField] private Survival.Activities.Station.Settings _stationSettings;
 
         [Header("----- Time -----")] 
         [SerializeField] private WorldTime _worldTime;

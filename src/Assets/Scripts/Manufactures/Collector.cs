@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Analytics;
-using Acme.Extensions;
 using Containers.Models;
 using Survival.Models;
 using Survival.Widgets;

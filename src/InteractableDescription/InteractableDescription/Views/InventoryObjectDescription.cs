@@ -1,6 +1,5 @@
 using InteractableDescription.Enums;
 using InteractableDescription.Signals;
-using InteractableDescription.Test;
 using UnityEngine.EventSystems;
 using Zenject;
 

@@ -66,7 +66,7 @@ namespace Observer
             }
         }
 
-        public IObserver<T> GetObserver<T>(string uid)
+        public Observer.Interfaces.IObserver<T> GetObserver<T>(string uid)
         {
             if (_typesObservable.ContainsKey(typeof(T)) == false)
             {
@@ -77,7 +77,7 @@ namespace Observer
                 RegisterObservable(new Observable<T>(uid));
             }
 
-            return (IObserver<T>) _typesObservable[typeof(T)][uid];
+            return (Observer.Interfaces.IObserver<T>) _typesObservable[typeof(T)][uid];
         }
 
         private void Remove<T>(string uid)

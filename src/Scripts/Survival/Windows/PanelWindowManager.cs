@@ -1,6 +1,5 @@
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
-using Lean;
 using System.Collections.Generic;
 
 namespace Survival.Windows

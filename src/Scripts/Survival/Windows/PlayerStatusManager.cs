@@ -1,10 +1,8 @@
-using Damage.Models;
 using Survival.Models;
 using Survival.Signals;
 using Things.Models;
 using UnityEngine;
 using Things.Enums;
-using Data.Models;
 using Statistics.Signals;
 using Acme.Analytics;
 using Setting.Models;
@@ -17,7 +15,7 @@ namespace Survival.Windows {
 		private readonly Consume _consume;
 		private readonly Die _die;
 		private readonly Survival.Signals.Damage _damage;
-		private readonly Signals.Pause _onPause;
+		private readonly Survival.Signals.Pause _onPause;
         private readonly StatisticsAdd _onStatisticsAdd;
 		private readonly GameSettings _settings;
 		private readonly UnLoadLevel _unLoadLevel;

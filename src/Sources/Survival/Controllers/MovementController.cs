@@ -9,7 +9,6 @@ namespace Survival.Controllers
     using Spreadsheets.Stepables;
     using Statistics.Signals;
     using Survival.Windows;
-    using UniRx;
     using Zenject;
 
     public class MovementController : IStepable

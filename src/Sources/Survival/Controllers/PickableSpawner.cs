@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Survival.Views;
-using UniRx;
 using Spreadsheets.Stepables;
 using UnityEngine;
 using Acme.Advertising;
@@ -23,7 +22,7 @@ namespace Survival.Controllers
         private readonly PoolManager                 _pool;
         private readonly ContainerGenerator          _containerGenerator;
         private readonly Pause                       _onPause;
-        private readonly UIView.UIHudControlsPanel   _controlsPanel;
+        private readonly Survival.Views.UIView.UIHudControlsPanel   _controlsPanel;
         private readonly TestSpawnPickable           _spawnPickable;
         private readonly AddSpecialItem              _addSpecial;
         private readonly RemoveSpecialItem           _removeSpecial;
@@ -38,7 +37,7 @@ namespace Survival.Controllers
         private const    float     _dublonSpawnTime = 180;
 
         public PickableSpawner(Settings settings, ContainerGenerator containerGenerator,
-                               PoolManager pool, Pause onPause, UIView.UIHudControlsPanel controlsPanel, TestSpawnPickable spawnPickable, AddSpecialItem getSpecial,
+                               PoolManager pool, Pause onPause, Survival.Views.UIView.UIHudControlsPanel controlsPanel, TestSpawnPickable spawnPickable, AddSpecialItem getSpecial,
                                RemoveSpecialItem useSpecial, PaidAdvertise advertise, StatisticsManager statisticsManager)
         {
             _onPause           = onPause;

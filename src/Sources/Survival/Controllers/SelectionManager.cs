@@ -5,7 +5,6 @@ using Containers.Controllers;
 using Containers.Models;
 using Survival.Signals;
 using Survival.Windows;
-using UniRx;
 using UnityEngine;
 
 namespace Survival.Controllers

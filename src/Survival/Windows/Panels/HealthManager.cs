@@ -4,7 +4,6 @@ using Acme.Analytics;
 using Acme.Gui.Interfaces;
 using Acme.Advertising;
 using Acme.Advertising.Enums;
-using Models;
 using UnityEngine;
 using Spreadsheets.Stepables;
 using Survival.Models;

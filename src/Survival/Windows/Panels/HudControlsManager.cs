@@ -10,7 +10,6 @@ using Acme.Localization.Controllers;
 using Statistics;
 using Statistics.Signals;
 using UnityEngine.EventSystems;
-using Models;
 using UnityEngine;
 using Object = System.Object;
 using Acme.Gui.Interfaces;

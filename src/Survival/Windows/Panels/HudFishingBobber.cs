@@ -12,7 +12,7 @@ namespace Survival.Windows.Panels
     public class HudFishingBobber : IHud
     {
         private readonly UIFishingBobber _view;
-        private readonly Swimming _onSwimming;
+        private readonly Survival.Signals.Swimming _onSwimming;
         private readonly Fishing _fishing;
         private bool _isFishing;
         private bool _firstFishing;
@@ -20,7 +20,7 @@ namespace Survival.Windows.Panels
 
         public Action<bool> OnClickAction = (a) => { };
 
-        public HudFishingBobber(UIFishingBobber view, Swimming onSwimming, StatisticsManager statisticsManager)
+        public HudFishingBobber(UIFishingBobber view, Survival.Signals.Swimming onSwimming, StatisticsManager statisticsManager)
         {
             _view = view;
             _onSwimming = onSwimming;

@@ -1,5 +1,4 @@
 using Things.Models;
-using Things.Signals;
 using Zenject;
 
 using Containers.Controllers;

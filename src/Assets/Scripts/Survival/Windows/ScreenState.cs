@@ -7,6 +7,7 @@ namespace Survival.Windows
         Crafting,
         Pause,
         Swimming,
-        Station
+        Station,
+        Gameplay = None, Main = None, Menu = None, Hud = None, HUD = None
     }
 }

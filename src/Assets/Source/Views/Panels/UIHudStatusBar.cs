@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Acme.Extensions;
 using Acme.Gui.Abstractions;
 using DG.Tweening;
 using Survival.Models;

@@ -1,6 +1,5 @@
 using Acme.Helpers;
 using DG.Tweening;
-using Survival.Widgets.UI.View;
 using UnityEngine;
 
 namespace Survival.Widgets
@@ -17,6 +16,14 @@ namespace Survival.Widgets
             _widget = GetComponent<CanvasGroup>();
             _widget.alpha = 0f;
             gameObject.Deactivate();
+        }
+
+        public void Act(float amount)
+        {
+            _sequence?.Kill();
+            gameObject.Activate();
+            _widget.alpha = Mathf.Clamp01(_widget.alpha + amount);
+            _sequence = DOTween.Sequence().Append(_widget.DoAlpha(0f, 1f)).OnComplete(() => gameObject.Deactivate());
         }
     }
 }

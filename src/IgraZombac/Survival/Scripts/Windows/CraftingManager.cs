@@ -5,7 +5,6 @@ using Acme.Analytics;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using Instantiator;
 using Other;
 using Survival.Controllers;
 using Survival.Interfaces;

@@ -4,12 +4,9 @@ using Zenject;
 using Acme.Cloud.DataService.Interfaces;
 using Setting.ScriptableObject;
 using UnityEngine.Audio;
-using Acme.Events;
 using Acme.Joys;
 using Acme.Localization.Enums;
 using Acme.Localization.Interfaces;
-using Acme.Scripts.Enums;
-using Acme.Scripts.Language;
 
 namespace Setting.Models
 {

@@ -6,14 +6,11 @@ using UnityEngine;
 using Zenject;
 using Containers;
 using Containers.Models;
-using Damage.Models;
 using Survival.Models;
 using Survival.Widgets;
 using Things;
-using Things.Csv;
 using Things.Enums;
 using Things.Models;
-using Weapon.Models;
 
 namespace Survival.Windows.Panels
 {

@@ -4,6 +4,8 @@ using Containers.Controllers;
 using Containers.Models;
 using Survival.Controllers;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
+using Survival.Models;
 using Survival.Widgets;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Localization.Controllers;
@@ -14,8 +16,6 @@ using Things.Models;
 using UnityEngine;
 using Acme.Analytics;
 using Acme.Advertising.Enums;
-using Signals.Models;
-using Weapon.Models;
 
 namespace Survival.Windows.Panels
 {

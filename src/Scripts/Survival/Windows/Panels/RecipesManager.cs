@@ -4,6 +4,7 @@ using Survival.Controllers;
 using Survival.Interfaces;
 using Survival.Signals;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
 using UnityEngine;
 using Acme.Gui.Interfaces;
 using Things.Models;

@@ -5,7 +5,6 @@ using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Localization.Controllers;
 using Acme.Localization.Signals;
-using Assets.Scripts.Quests;
 using Containers.Controllers;
 using InteractableInterface.Signals;
 using JetBrains.Annotations;

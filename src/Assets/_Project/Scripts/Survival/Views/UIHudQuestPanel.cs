@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
-using Acme.Input.Models;
 using DG.Tweening;
 using JetBrains.Annotations;
 using Quests;

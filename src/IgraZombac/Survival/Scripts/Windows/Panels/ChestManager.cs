@@ -6,7 +6,6 @@ using Acme.Analytics;
 using Acme.Gui.Interfaces;
 using Acme.Helpers;
 using Acme.Localization.Controllers;
-using Constructions.Model;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;

@@ -19,7 +19,7 @@ namespace InteractableDescription.Views
         {
             _title.text = title;
             _text.text = text;
-            Init(target, false);
+            _target = target; _moveable = false; Active();
         }
     }
 }

@@ -88,6 +88,25 @@ namespace Survival.Views.UIView
             });
         }
 
+        public void Listen(JoysPlayer player, Action pause, Action map, Action backpack, Action crafting, Action action, Action<bool, UnityEngine.EventSystems.PointerEventData> press, Action dubli)
+        {
+            _joystickLook.GetComponent<IJoypad>().Listen(x => player.Yaw.Value = x, y => player.Pitch.Value = y);
+            _joystickMove.GetComponent<IJoypad>().Listen(x => player.Sideways.Value = x, y => player.Straight.Value = y);
+            _pauseButton.Listen(pause);
+            _mapButton.Listen(map);
+            _onBackpack = backpack;
+            _backpackButton.Listen(backpack);
+            _craftingButton.Listen(crafting);
+            _actionButton.Listen(action);
+            _actionButton.OnPress = press;
+            _buttonDubli.Listen(dubli);
+            if (LookTouchpad != null)
+                return;
+            LookTouchpad = _joystickLook.GetComponent<UITouchpad>();
+            MoveTouchpad = _joystickMove.GetComponent<UIStick>();
+            ListenTutorial();
+        }
+
         public override void Unlisten()
         {
             LookTouchpad.StopMove();

@@ -1,0 +1,8 @@
+using Acme.Gui.Interfaces;
+
+namespace Survival
+{
+    public interface IBackpack : IPanel
+    {
+    }
+}

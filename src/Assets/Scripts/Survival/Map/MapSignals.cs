@@ -1,0 +1,9 @@
+using Zenject;
+
+namespace Survival.Map
+{
+    public static class MapSignals
+    {
+        public class ZoomIn : Signal<ZoomIn> {}
+    }
+}

@@ -1,0 +1,124 @@
+// Loads and saves the game: the player (through PlayerManager) with its containers, the raft, the quests and the tutorial.
+using System;
+using System.Collections.Generic;
+using Construct.Model;
+using Containers.Controllers;
+using Installers;
+using LoadLevelManager.Signals;
+using Quests;
+using Save.Models;
+using Survival.Models;
+using Things.Models;
+
+namespace Survival.Controllers
+{
+	public class SaveGameManager : IDisposable
+	{
+		private readonly PlayerManager _players;
+		private readonly Builder _builder;
+		private readonly QuestManager _quests;
+		private readonly TutorialManager _tutorial;
+		private readonly StackContainer _inventory;
+		private readonly StartIngridients _start;
+		private readonly UnLoadLevel _unLoadLevel;
+		private readonly bool _isNew;
+		private bool _loaded;
+
+		public SaveGameManager(PlayerManager players, Builder builder, QuestManager quests, TutorialManager tutorial,
+			StackContainer inventory, StartIngridients start, UnLoadLevel unLoadLevel)
+		{
+			_players = players;
+			_builder = builder;
+			_quests = quests;
+			_tutorial = tutorial;
+			_inventory = inventory;
+			_start = start;
+			_unLoadLevel = unLoadLevel;
+			_isNew = _players.IsNewPlayer;
+			if (_isNew)
+			{
+				var old = _players.GetPlayerJson();
+				var player = _players.Create();
+				if (old != null)
+				{
+					player.Dublon = old.Dublon;
+					player.IsDoneTutorial = old.IsDoneTutorial;
+					player.SavedItems = old.SavedItems;
+				}
+			}
+
+			_tutorial.OnDoneTutorial += OnDoneTutorial;
+			_unLoadLevel.Listen(Save);
+			SurvivalInstaller.OnQuit += Save;
+		}
+
+		public PlayerJson GetPlayer()
+		{
+			return _players.GetPlayerJson();
+		}
+
+		public void Load()
+		{
+			var player = GetPlayer();
+			if (_isNew)
+			{
+				Put(_start.Belt);
+				Put(_start.Backpack);
+				_quests.Clear();
+			}
+
+			Put(player.SavedItems);
+			player.SavedItems = null;
+			player.IsDie = false;
+			_builder.Load();
+			_quests.Load();
+			if (_isNew && !player.IsDoneTutorial)
+			{
+				_tutorial.Start();
+			}
+			else
+			{
+				_tutorial.Load();
+			}
+
+			_loaded = true;
+		}
+
+		public void Save()
+		{
+			if (!_loaded)
+			{
+				return;
+			}
+
+			_players.Save();
+			_builder.Save();
+			_quests.Save();
+		}
+
+		private void Put(IEnumerable<Ingredient> items)
+		{
+			if (items == null)
+			{
+				return;
+			}
+
+			foreach (var item in items)
+			{
+				_inventory.Put(item.Thing, item.Amount);
+			}
+		}
+
+		private void OnDoneTutorial()
+		{
+			GetPlayer().IsDoneTutorial = true;
+		}
+
+		public void Dispose()
+		{
+			_tutorial.OnDoneTutorial -= OnDoneTutorial;
+			_unLoadLevel.Unlisten(Save);
+			SurvivalInstaller.OnQuit -= Save;
+		}
+	}
+}

@@ -41,7 +41,10 @@ namespace Acme.Cloud.DataService
 
 		public bool Has(string key) => File.Exists(PathOf(key));
 
-		public void Delete(string key) => File.Delete(PathOf(key));
+		public void Delete(string key)
+		{
+			if (Has(key)) File.Delete(PathOf(key));
+		}
 
 		public void Save() { }
 	}

@@ -34,8 +34,9 @@ namespace Containers.Controllers
 			LongEntry entry;
 			if (!_entries.TryGetValue(key, out entry))
 			{
-				_entries[key] = entry = new LongEntry { Key = key, Value = value.Value };
+				_entries[key] = entry = new LongEntry { Value = value.Value };
 			}
+			entry.Key = value.Key;
 			return entry;
 		}
 
@@ -81,7 +82,7 @@ namespace Containers.Controllers
 				U = x.Uid,
 				C = x.Cells.Select(c => new CellData { U = c.IsEmpty() ? string.Empty : c.Thing.Uid.Uid, Q = c.IsEmpty() ? 0 : c.Quantity }).ToList()
 			}).ToList();
-			player.Entries = _entries.Values.ToArray();
+			player.Entries = _entries.Select(x => new LongEntry { Key = x.Key, Value = x.Value.Value }).ToArray();
 		}
 	}
 }

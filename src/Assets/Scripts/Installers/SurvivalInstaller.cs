@@ -34,6 +34,8 @@ using InteractableInterface;
 using InteractableInterface.Signals;
 using Survival.Ux;
 using UnityEngine;
+using Containers;
+using Containers.Controllers;
 
 namespace Installers
 {
@@ -114,6 +116,7 @@ namespace Installers
 			Container.DeclareSignal<UpdateInterfaceTree>();
 			Container.DeclareSignal<UnregisterInteractable>();
 			Container.DeclareSignal<RegisterInteractable>();
+			Container.DeclareSignal<InteractableDescription.Signals.DescriptionClick>();
 		}
 
 		private void InstallHelpers()
@@ -166,6 +169,21 @@ namespace Installers
 
 		private void InstallPlayer()
 		{
+			Container.Bind<PlayerManager>().AsSingle();
+			Container.Bind<ContainersFactory>().AsSingle();
+			var containers = Container.Resolve<ContainersFactory>();
+			Container.Bind<IStorage>().WithId("belt").FromInstance(containers.Container("belt", 6));
+			Container.Bind<IStorage>().WithId("backpack").FromInstance(containers.Container("backpack", 20));
+			Container.Bind<IStorage>().WithId("equipment").FromInstance(containers.Container("equipment", 4));
+			Container.Bind<IStorage>().FromInstance(containers.Container("belt", 6)).WhenInjectedInto<CellContainer>();
+			Container.Bind<StackContainer>().AsSingle();
+			Container.Bind<CellContainer>().AsSingle();
+			Container.BindInterfacesAndSelfTo<PickableSpawner>().AsSingle();
+			Container.BindInterfacesAndSelfTo<FloatingItemsManager>().AsSingle();
+			Container.Bind<SharkController.Settings>().AsSingle();
+			Container.Bind<HookDrawer>().FromComponentInHierarchy().AsSingle();
+			Container.Bind<FishingDrawer>().FromComponentInHierarchy().AsSingle();
+			Container.Bind<Shark>().FromComponentInHierarchy().AsSingle();
 		}
 
 		private void InstallGui()

@@ -66,6 +66,7 @@ namespace Installers
 		public override void InstallBindings()
 		{
 			Container.BindInstance( _playerLevels );
+			Container.BindInstance( _items );
 			Container.BindInstance( _motion );
 			Container.BindInstance( _startIngredient );
 			Container.BindInstance( _questsData );

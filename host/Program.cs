@@ -24,6 +24,8 @@ namespace Host
 			while ((line = Console.ReadLine()) != null && Run(line))
 			{
 			}
+			if (line == null)
+				Player.Quit();
 			return 0;
 		}
 
@@ -40,6 +42,7 @@ namespace Host
 				switch (words[0])
 				{
 					case "quit":
+						Player.Quit();
 						return false;
 					case "frames":
 						Frames(int.Parse(arg));
@@ -53,7 +56,8 @@ namespace Host
 					case "tap":
 						Send<IPointerDownHandler>(arg, (h, e) => h.OnPointerDown(e));
 						Send<IPointerUpHandler>(arg, (h, e) => h.OnPointerUp(e));
-						Send<IPointerClickHandler>(arg, (h, e) => h.OnPointerClick(e));
+						if (Find(arg) != null)
+							Send<IPointerClickHandler>(arg, (h, e) => h.OnPointerClick(e));
 						break;
 					case "press":
 						Send<IPointerDownHandler>(arg, (h, e) => h.OnPointerDown(e));
@@ -135,6 +139,8 @@ namespace Host
 
 		static void Screen()
 		{
+			if (Camera.main)
+				Console.WriteLine("Camera position=" + Camera.main.transform.position);
 			foreach (var canvas in Object.FindObjectsOfType<Canvas>())
 				Print(canvas.transform, canvas.name);
 		}
@@ -156,6 +162,8 @@ namespace Host
 					shows.Add("value=" + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 				else if (c is Toggle toggle)
 					shows.Add("on=" + toggle.isOn);
+				else if (c is RectTransform rect && rect.sizeDelta != new Vector2(100, 100))
+					shows.Add("size=" + rect.sizeDelta.x.ToString("0.##", CultureInfo.InvariantCulture) + "x" + rect.sizeDelta.y.ToString("0.##", CultureInfo.InvariantCulture));
 			}
 			Console.WriteLine(path + string.Concat(shows.Where(s => s.Trim() != "").Select(s => " " + s.Trim())));
 			var seen = new Dictionary<string, int>();

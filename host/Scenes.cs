@@ -46,12 +46,19 @@ namespace Host
 			["_joystickMove"] = new[] { typeof(UIStick) },
 			["_recipePrefab"] = new[] { typeof(InteractableComponent) },
 			["_marker"] = new[] { typeof(InteractableComponentMarker), typeof(UISimpleButton) },
-			["_recieptIcon"] = new[] { typeof(UIRecipieCell) },
+			["_recieptIcon"] = new[] { typeof(UIRecipieCell), typeof(InteractableComponent) },
 			["_dublonPlayer"] = new[] { typeof(Animator) },
 			["UIPauseView"] = new[] { typeof(CanvasGroup) },
 		};
-		static readonly string[] _prefabs = { "pref", "_marker", "_recieptIcon" }, _hidden = { "_selecterPref", "_buttons" };
+		static readonly string[] _prefabs = { "pref", "_marker", "_recieptIcon" }, _hidden = { "_selecterPref", "_buttons", "_buttonDubli", "_itemAdd" };
 		static readonly Type[] _shown = { typeof(UIDragItem), typeof(RespawnWindowView) };
+		// Where the scene puts the cell grids of a window (x, y) and how many cells a row holds (z): their layout places the cells a drag ends on.
+		static readonly Dictionary<string, Vector3> _grids = new Dictionary<string, Vector3>
+		{
+			["UIInventoryPanel._inventory"] = new Vector3(0, 0, 5), ["UIInventoryPanel._belt"] = new Vector3(0, -500, 6),
+			["UIInventoryInfoPanel._items"] = new Vector3(1000, 0, 4), ["UIChestPanel._grid"] = new Vector3(1000, 0, 5),
+			["UIStationAbstractPanel._gridInput"] = new Vector3(1000, 0, 3), ["UIManufacturePanel._gridOutput"] = new Vector3(1000, -200, 3),
+		};
 		static readonly List<Component> _made = new List<Component>();
 		static GameObject _project;
 		static Transform _canvas;
@@ -73,6 +80,7 @@ namespace Host
 			Add<AudioPlayer>(new GameObject("AudioPlayer"));
 			var water = Add<BoxCollider>(Obj("Water", null, "Water", "Water"), "{\"center\":{\"x\":0,\"y\":-0.5,\"z\":0},\"size\":{\"x\":2000,\"y\":1,\"z\":2000}}");
 			water.isTrigger = true;
+			Add<BoxCollider>(Obj("Raft", null), "{\"center\":{\"x\":0,\"y\":-0.1,\"z\":0},\"size\":{\"x\":4,\"y\":0.4,\"z\":4}}");
 			var player = Obj("Player", null, "Player", "Player");
 			var camera = Obj("Camera", player.transform, "MainCamera");
 			camera.transform.localPosition = new Vector3(0, 1.6f, 0);
@@ -160,15 +168,17 @@ namespace Host
 		static void Set(object target, string field, object value) => target.GetType().GetField(field, Fields).SetValue(target, value);
 
 		// Views under the canvas, bound by their type; windows and panels start hidden (opening or attaching shows them).
+		// The interactable tree's root (InteractableView) is the canvas itself; each window is a node of it named by its type.
 		static void View(params Type[] types)
 		{
 			foreach (var type in types)
 			{
-				var go = Obj(type.Name, _canvas);
-				go.AddComponent<RectTransform>();
+				var go = type == typeof(InteractableView) ? _canvas.gameObject : Obj(type.Name, _canvas).AddComponent<RectTransform>().gameObject;
 				foreach (var carried in _carries.TryGetValue(type.Name, out var extra) ? extra : Type.EmptyTypes)
 					go.AddComponent(carried);
 				var view = go.AddComponent(type);
+				if (view is AbstractWindowPrefab)
+					Set(go.AddComponent<InteractableWindow>(), "_uid", type.Name);
 				_made.Add(view);
 				_views.Bound.Add(view);
 				if ((view is AbstractPanel || view is AbstractWindowPrefab) && !_shown.Contains(type))
@@ -214,6 +224,12 @@ namespace Host
 				go.AddComponent<RectTransform>();
 			if (!prefab)
 				go.transform.SetParent(parent, false);
+			if (_grids.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var grid))
+			{
+				go.transform.localPosition = new Vector3(grid.x, grid.y);
+				((RectTransform)go.transform).sizeDelta = new Vector2(grid.z * 100, 100);
+				go.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+			}
 			go.SetActive(!_hidden.Contains(f.Name));
 			foreach (var carried in _carries.TryGetValue(name, out var types) ? types : Type.EmptyTypes)
 				Fill(go.AddComponent(carried), depth + 1);
@@ -244,6 +260,9 @@ namespace Host
 				case "UICollectorPanel._locks":
 					var kind = f.DeclaringType.Name.Substring(2, f.DeclaringType.Name.Length - 7);
 					return settings.Stations.List.Where(s => s.Kind == kind).SelectMany(s => s.Entries ?? new LongEntry[0]).Select(e => e.Key).Where(k => k.StartsWith("Cell")).Distinct().ToArray();
+				case "UIConsoleView._points":
+				case "UIConsoleView._elements":
+					return Enumerable.Range(0, 3).Select(i => f.Name.Substring(1, f.Name.Length - 2) + i).ToArray();
 			}
 			return new string[0];
 		}

@@ -36,11 +36,11 @@ namespace Installers
 			Container.BindInterfacesAndSelfTo<RespawnWindowManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<RespawnWindowManager.Transitions>().AsSingle();
 			Container.BindInterfacesAndSelfTo<BoxesWindowManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
 			Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
 
 			Container.BindInterfacesAndSelfTo<CodePoint<StatisticsWindowManager>>().AsSingle().NonLazy();
+			Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
+			Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
 		}
 	}
 }

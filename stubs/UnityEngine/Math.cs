@@ -267,7 +267,8 @@ namespace UnityEngine
 	[Serializable]
 	public struct LayerMask
 	{
-		static readonly List<string> _names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+		// The game's fixed layer: 19 is "Station" (Builder puts stations there, the station raycast masks 1 << 19); other names come in order of use.
+		static readonly List<string> _names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, null, null, null, null, null, null, null, null, null, null, null, "Station" };
 		public int m_Mask;
 		public int value { get => m_Mask; set => m_Mask = value; }
 		public static implicit operator int(LayerMask m) => m.m_Mask;

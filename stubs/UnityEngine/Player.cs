@@ -90,13 +90,23 @@ namespace UnityEngine
 			}
 		}
 
+		// The application quits: every active behaviour gets OnApplicationQuit.
+		public static void Quit()
+		{
+			foreach (var mb in _behaviours.ToArray())
+				if (mb._on && !mb._destroyed)
+					Send(mb, "OnApplicationQuit");
+		}
+
 		public static void Reset()
 		{
 			_pendingScene = null;
 			_toDestroy.Clear();
-			foreach (var g in _objects.ToArray())
-				if (g.transform._parent == null && !g.IsAsset)
-					DestroyNow(g);
+			// Again while OnDisable / OnDestroy made new objects (a delayed call's tween updater), so none is left orphaned.
+			while (_objects.Any(g => g && g.transform._parent == null && !g.IsAsset))
+				foreach (var g in _objects.ToArray())
+					if (g.transform._parent == null && !g.IsAsset)
+						DestroyNow(g);
 			_objects.Clear();
 			_behaviours.Clear();
 			_coroutines.Clear();

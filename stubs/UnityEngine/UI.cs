@@ -135,7 +135,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		[SerializeField] float m_Value;
@@ -155,6 +155,7 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
+		public void OnDrag(PointerEventData eventData) => value += eventData.delta.x / ((RectTransform)transform).rect.width * (maxValue - minValue);
 	}
 
 	public class Scrollbar : Selectable
@@ -183,8 +184,18 @@ namespace UnityEngine.UI
 
 	public abstract class LayoutGroup : UIBehaviour { }
 
+	// Lays its active children out in rows as wide as its rect, from the top left, when the canvas updates (here after LateUpdate).
 	public class GridLayoutGroup : LayoutGroup
 	{
 		[field: SerializeField] public Vector2 cellSize { get; set; } = new Vector2(100, 100);
+
+		void LateUpdate()
+		{
+			var columns = Math.Max(1, (int)((transform is RectTransform r ? r.sizeDelta.x : 0) / cellSize.x));
+			var i = 0;
+			foreach (Transform child in transform)
+				if (child.gameObject.activeSelf)
+					child.localPosition = new Vector3(i % columns * cellSize.x, -(i++ / columns) * cellSize.y, 0);
+		}
 	}
 }

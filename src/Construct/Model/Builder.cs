@@ -39,7 +39,7 @@ namespace Construct.Model
 
         public ConstructionInstance Create(Construction construction, Air placement, Vector3 position, Vector3 localPosition, Quaternion rotation)
         {
-            if (!_building.IsEmpty(position, placement))
+            if (!_building.IsEmpty(localPosition, placement))
             {
                 return null;
             }
@@ -109,7 +109,7 @@ namespace Construct.Model
 
         public bool IsBuilt(string uid)
         {
-            return _instances[uid];
+            return _instances.TryGetValue(uid, out var instance) && instance;
         }
 
         public void Save()

@@ -235,7 +235,7 @@ namespace Survival.Models
 
 		private void Execute(int delta)
 		{
-			if(!Manufacture.RecipeIsActual() || Manufacture == null)
+			if(Manufacture == null || !Manufacture.RecipeIsActual())
 			{
 				return;
 			}

@@ -217,6 +217,7 @@ namespace Survival.Ai
 		public void ApplyDamage()
 		{
 			_currentElement = null;
+			_onStatisticsInc.Fire("player.sharkKills");
 			EndEvent();
 		}
 

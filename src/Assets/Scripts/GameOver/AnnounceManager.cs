@@ -8,7 +8,7 @@ using Object = System.Object;
 
 namespace Survival.Map
 {
-    public class AnnounceManager
+    public class AnnounceManager : IInitializable
     {
         private readonly IDataService _dataService;
         private readonly Transitions _transitions;
@@ -26,6 +26,7 @@ namespace Survival.Map
 
         public void Initialize()
         {
+            Anounce();
         }
 
         private void Anounce()

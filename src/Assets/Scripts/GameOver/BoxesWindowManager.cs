@@ -281,11 +281,12 @@ namespace Survival.GameOver
             {
                 _service.Delete("Player.Data");
                 _service.Delete("Builder.Data");
+                _playerJson = new PlayerJson { IsDie = true, RespawnType = RespawnType.NewGame, SavedItems = _playerJson.SavedItems };
             }
 
             _service.SetInt("conversions", conversions);
 
-            if (_statisticsManager.Get("Shark.buildDestroy") == 4)
+            if (_statisticsManager.Get("shark.destroyBuild") == 4)
                 foreach (var newbieBonusIngredient in _settings.NewbieBonusIngredients)
                     _playerJson.SavedItems.Add(newbieBonusIngredient);
 

@@ -167,6 +167,8 @@ namespace Survival.Controllers
                 _transitions.Backpack.Fire(instance.Kind);
                 return;
             }
+            InitializeStation(component);
+            Current = instance = FindInstance(component.Uid);
             _screenState.Fire(ScreenState.Station);
             _transitions.Backpack.Fire(instance.Kind);
             _advertise.Preload(Advertise.Video);

@@ -99,6 +99,7 @@ namespace Survival.Windows.Panels
 			_observerManager.RegisterObservable(_observableScreenState);
 
             _addItemToScreen.Listen(_view.ShowItemGet);
+            _screenState.Listen(s => _opened = s);
         }
 
         public string Uid { get { return $"Controls"; } }

@@ -25,6 +25,7 @@ namespace Survival.Windows.Panels
         {
             _onSelect = onSelect;
             _saveGame = saveGame;
+            _player = saveGame.GetPlayer();
             _recipes = new List<Recipe>(items.Recipes.Where(recipe=>recipe.IsVisible));
             _recipes.Sort((a,b)=>a.Order.CompareTo(b.Order));
             _view = view;

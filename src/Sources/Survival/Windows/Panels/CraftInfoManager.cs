@@ -27,6 +27,7 @@ namespace Survival.Windows.Panels
         private readonly StackContainer _inventory;
         private readonly LocalizationManager _localization;
         private readonly RecipeSelect _onSelect;
+        private readonly ItemCrafted _onCrafted;
         private readonly StatisticsInc _statisticsInc;
         private readonly SaveGameManager _saveGame;
         private PlayerJson _player;
@@ -44,7 +45,8 @@ namespace Survival.Windows.Panels
             LocalizationManager localization,
             RecipeSelect onSelect,
             StatisticsInc statisticsInc,
-            SaveGameManager saveGame)
+            SaveGameManager saveGame,
+            ItemCrafted onCrafted)
         {
             _analytics = analytics;
             _queue = queue;
@@ -53,6 +55,7 @@ namespace Survival.Windows.Panels
             _onSelect = onSelect;
             _statisticsInc = statisticsInc;
             _saveGame = saveGame;
+            _onCrafted = onCrafted;
             _panel = panel;
             _db = db;
         }
@@ -89,6 +92,7 @@ namespace Survival.Windows.Panels
             if (!_queue.Check(_selected, _quantity))
                 return false;
             _queue.Apply(_selected, _quantity);
+            _onCrafted.Fire();
             Dictionary<string, object> responedHash = new Dictionary<string, object>
             {
                 {"type", _selected.Kind.ToString()},

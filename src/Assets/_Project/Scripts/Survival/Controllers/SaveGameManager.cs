@@ -1,4 +1,4 @@
-// Loads and saves the game: the player (through PlayerManager) with its containers, the raft, the quests and the tutorial.
+// Loads and saves the game: the player (through PlayerManager) with its containers, the raft, the quests, the tutorial and the statistics (launches, play time).
 using System;
 using System.Collections.Generic;
 using Construct.Model;
@@ -7,8 +7,11 @@ using Installers;
 using LoadLevelManager.Signals;
 using Quests;
 using Save.Models;
+using Statistics;
+using Statistics.Signals;
 using Survival.Models;
 using Things.Models;
+using UnityEngine;
 
 namespace Survival.Controllers
 {
@@ -21,12 +24,19 @@ namespace Survival.Controllers
 		private readonly StackContainer _inventory;
 		private readonly StartIngridients _start;
 		private readonly UnLoadLevel _unLoadLevel;
+		private readonly StatisticsManager _statistics;
+		private readonly StatisticsInc _inc;
+		private readonly StatisticsAdd _add;
 		private readonly bool _isNew;
 		private bool _loaded;
+		private float _time = Time.time;
 
 		public SaveGameManager(PlayerManager players, Builder builder, QuestManager quests, TutorialManager tutorial,
-			StackContainer inventory, StartIngridients start, UnLoadLevel unLoadLevel)
+			StackContainer inventory, StartIngridients start, UnLoadLevel unLoadLevel, StatisticsManager statistics, StatisticsInc inc, StatisticsAdd add)
 		{
+			_statistics = statistics;
+			_inc = inc;
+			_add = add;
 			_players = players;
 			_builder = builder;
 			_quests = quests;
@@ -82,6 +92,7 @@ namespace Survival.Controllers
 			}
 
 			_loaded = true;
+			_inc.Fire("player.gameLaunch");
 		}
 
 		public void Save()
@@ -91,9 +102,12 @@ namespace Survival.Controllers
 				return;
 			}
 
+			_add.Fire("player.gameTime", Time.time - _time);
+			_time = Time.time;
 			_players.Save();
 			_builder.Save();
 			_quests.Save();
+			_statistics.SaveLocal();
 		}
 
 		private void Put(IEnumerable<Ingredient> items)

@@ -62,6 +62,7 @@ namespace Survival.Widgets.UI.Controll
 
         public void OnDrag(PointerEventData eventData)
         {
+            OnTouch?.Invoke();
             _eventData = eventData;
         }
 

@@ -66,6 +66,9 @@ namespace Survival.Views.UIView
                 _stepDone.Listen(OnLookDone);
                 _listenStep = true;
             }
+
+            if (UITutorialView.IsStart)
+                _stepDone.Fire("Look");
         }
 
         private void OnLookDone(string obj)

@@ -1,5 +1,4 @@
 // The first-run hints: how to move, then how to look around, then how to use the hook; IsStart while they run.
-using DG.Tweening;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -13,7 +12,6 @@ namespace Tutorial
 		[SerializeField] private GameObject _move;
 		[SerializeField] private GameObject _look;
 		[SerializeField] private GameObject _hook;
-		[SerializeField] private float _lookTime = 3f;
 
 		[Inject] private TutorialStepDone _stepDone;
 
@@ -39,7 +37,6 @@ namespace Tutorial
 			{
 				case "Move":
 					Show(_look);
-					DOVirtual.DelayedCall(_lookTime, () => _stepDone.Fire("Look"));
 					break;
 				case "Look":
 					Show(_hook);

@@ -82,7 +82,7 @@ namespace Tests
 			Assert.Contains(Side + "UIManufacturePanel/_gridOutput" + Cell + "/_icon sprite=CupWater", screen);
 			log += Game.Play("tap " + Side + "UIManufacturePanel/_advertise", "tap Canvas/UIBackpackView/_close", "frames 2", Marker + "#2", "frames 40");
 			Assert.Equal(2, Count("CupWater"));
-			Wait(60);
+			Wait(30);
 			screen += Game.Play("frames 40", "screen", "tap " + Side + "UIFabricPanel/_advertise");
 			Assert.Contains(Side + "UIFabricPanel/_gridInput" + Cell + "/_icon sprite=Potato", screen);
 			Assert.Equal(1, Count("Potato"));

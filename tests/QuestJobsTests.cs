@@ -22,7 +22,7 @@ namespace Tests
 			var hints = Game.Play("frames 30", "press " + Hud + "_joystickMove", "frames 70", "screen", "drag " + Hud + "_joystickLook 20 0", "frames 60", "screen");
 			Assert.Contains(Hud + "_tutorialView/_look\n", hints.Split("> drag")[0]);
 			Assert.Contains(Hud + "_tutorialView/_hook\n", hints.Split("> drag")[1]);
-			Assert.Contains(Quest + "\n", hints);
+			Assert.Contains(Quest + "/_description/_target\n", hints);
 
 			var done = Game.Play("press " + Hud + "_actionButton", "frames 60", "release " + Hud + "_actionButton", "frames 200", "tap " + Quest, "frames 10", "screen");
 			Assert.Contains("_itemAdd/_text text=\"Quest complete!\"", done);

@@ -1,7 +1,5 @@
 using System;
-using Construct;
 using Construct.Model;
-using Containers;
 using Containers.Controllers;
 using Survival.Controllers;
 using Survival.Models;
@@ -9,7 +7,6 @@ using Survival.Signals;
 using Things.Models;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 namespace Tests
 {
@@ -77,12 +74,12 @@ namespace Tests
 			var log = Game.Play("tap " + Belt + "#3", "frames 2", Action, "frames 2", Marker, "frames 2", "tap " + Side + "UIManufacturePanel/_gridReciepts/_recieptIcon(Clone)#2",
 				"drag " + Pack + "_belt" + Cell + "#6 500 500", "frames 40");
 			Assert.Equal(0, Count("CupEmpty"));
-			Wait(25);
+			Wait(20);
 			var screen = Game.Play("frames 40", "screen");
 			Assert.Contains(Side + "UIManufacturePanel/_gridOutput" + Cell + "/_icon sprite=CupWater", screen);
 			log += Game.Play("tap " + Side + "UIManufacturePanel/_advertise", "tap Canvas/UIBackpackView/_close", "frames 2", Marker + "#2", "frames 40");
 			Assert.Equal(2, Count("CupWater"));
-			Wait(30);
+			Wait(20);
 			screen += Game.Play("frames 40", "screen", "tap " + Side + "UIFabricPanel/_advertise");
 			Assert.Contains(Side + "UIFabricPanel/_gridInput" + Cell + "/_icon sprite=Potato", screen);
 			Assert.Equal(1, Count("Potato"));

@@ -130,5 +130,24 @@ namespace Tests
 			var station = Game.Play("tap " + Hud + "UIHudMarkerView/UIMarkerPanel(Clone)", "frames 30", "screen");
 			Assert.Contains("UIManufacturePanel/_headerLabel text=\"Grill\"", station);
 		}
+
+		[Fact]
+		public void SwimmerClimbsBackOntoTheRaftThenUpALadderPastADoorThatOpensAndCloses()
+		{
+			Game.Start();
+			var player = Game.Get<Movement>().transform;
+			var log = Game.Play("frames 10", "stick Straight 1", "frames 90", "stick Straight 0", "frames 20");
+			Assert.True(Game.Get<Movement>().IsSwimming());
+			log += Game.Play("stick Straight -1", "frames 90", "stick Straight 0", "frames 10");
+			Assert.Equal(0.1f, player.position.y, 3);
+			var (builder, list) = (Game.Get<Builder>(), Game.Get<Constructions>());
+			builder.Create(list.Find("Ladder"), Air.Center, new Vector3(0, 0, 2), new Vector3(0, 0, 2), Quaternion.identity);
+			var door = builder.Create(list.Find("Door"), Air.Top | Air.Left | Air.Right | Air.Bottom, new Vector3(0, 0, -1), new Vector3(0, 0, -1), Quaternion.Euler(0, 90, 0)).transform.GetChild(0);
+			log += Game.Play("frames 20");
+			Assert.Equal(90, door.localEulerAngles.y, 0);
+			log += Game.Play("stick Straight 1", "frames 60", "stick Straight 0", "frames 20");
+			Assert.True(player.position.y > 2 && Quaternion.Angle(door.localRotation, Quaternion.identity) < 1);
+			Assert.DoesNotContain("Exception", log);
+		}
 	}
 }

@@ -16,6 +16,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
 		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
+		[ThreadStatic] static GameObject _holder;
 		internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
 		{
 			ContractResolver = new Resolver(),
@@ -108,6 +109,9 @@ namespace UnityEngine
 				return so;
 			}
 			bool go = type == typeof(GameObject) || type == typeof(Object);
+			// "@" is the prefab's object that holds the field: a prefab's reference to its own object, which Instantiate points at the clone.
+			if (str == "@" && _holder != null)
+				return go ? _holder : _holder.GetComponent(type);
 			if (go || typeof(Component).IsAssignableFrom(type))
 			{
 				var g = Prefab(str != null ? new JObject { ["name"] = str } : (JObject)tok, s);
@@ -134,7 +138,12 @@ namespace UnityEngine
 				var comp = g.GetComponent(t) is Transform tr && t == tr.GetType() ? tr : g.AddRaw(t);
 				if (c is JObject o)
 					using (var r = o.CreateReader())
+					{
+						var outer = _holder;
+						_holder = g;
 						s.Populate(r, comp);
+						_holder = outer;
+					}
 			}
 			foreach (JObject ch in j["children"] ?? new JArray())
 				Prefab(ch, s).transform.SetParentRaw(g.transform);
@@ -144,6 +153,8 @@ namespace UnityEngine
 		class Resolver : DefaultContractResolver
 		{
 			protected override List<MemberInfo> GetSerializableMembers(Type t) => Fields(t).Cast<MemberInfo>().ToList();
+			// A Transform enumerates its children, but a prefab description sets its fields (a child's position) like any component's.
+			protected override JsonContract CreateContract(Type t) => typeof(Transform).IsAssignableFrom(t) ? CreateObjectContract(t) : base.CreateContract(t);
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
 			{
 				var p = base.CreateProperty(member, ms);

@@ -17,7 +17,7 @@ namespace Survival.Views
 
 		public bool UseLadder => _ladder != null;
 		public bool Grounded { get; private set; }
-		public Vector3 Position => transform.position;
+		public Vector3 Position => transform.position + Vector3.up * (GetComponent<CharacterController>().height / 2);
 		public Vector3 Velocity { get; private set; }
 		public float GroundDistance => transform.position.y - Ground();
 

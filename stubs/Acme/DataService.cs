@@ -25,12 +25,12 @@ namespace Acme.Cloud.DataService
 		private static string PathOf(string key) => Path.Combine(UnityEngine.Player.SaveFolder, key + ".json");
 
 		public T GetObject<T>(string key, T def = default) =>
-			Has(key) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(PathOf(key)), UnityEngine.JsonUtility.Settings) : def;
+			Has(key) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(PathOf(key)), UnityEngine.Serial.Settings) : def;
 
 		public void SetObject<T>(string key, T value)
 		{
 			Directory.CreateDirectory(UnityEngine.Player.SaveFolder);
-			File.WriteAllText(PathOf(key), JsonConvert.SerializeObject(value, UnityEngine.JsonUtility.Settings));
+			File.WriteAllText(PathOf(key), JsonConvert.SerializeObject(value, UnityEngine.Serial.Settings));
 		}
 
 		public int GetInt(string key, int def = 0) => GetObject(key, def);

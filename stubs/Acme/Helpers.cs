@@ -18,11 +18,6 @@ namespace Acme.Helpers
 			target.SetActive(false);
 		}
 
-		public static void Activate(this Component target)
-		{
-			target.gameObject.SetActive(true);
-		}
-
 		public static void Deactivate(this Component target)
 		{
 			target.gameObject.SetActive(false);
@@ -75,22 +70,9 @@ namespace Acme.Helpers
 
 namespace Acme
 {
+	// Named by a game file's using alias only.
 	public static class Debug
 	{
-		public static void Log(object message)
-		{
-			UnityEngine.Debug.Log(message);
-		}
-
-		public static void LogWarning(object message)
-		{
-			UnityEngine.Debug.LogWarning(message);
-		}
-
-		public static void LogError(object message)
-		{
-			UnityEngine.Debug.LogError(message);
-		}
 	}
 }
 

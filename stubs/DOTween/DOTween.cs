@@ -37,9 +37,9 @@ namespace DG.Tweening
 			}
 		}
 
-		public void Kill(bool complete = false)
+		public void Kill()
 		{
-			End(complete);
+			End(false);
 		}
 	}
 
@@ -63,7 +63,7 @@ namespace DG.Tweening
 			Elapsed += dt;
 			while (Elapsed >= Duration)
 			{
-				if (Duration <= 0 || (Loops >= 0 && ++Loop >= Loops))
+				if (Duration <= 0 || ++Loop >= Loops)
 				{
 					Apply?.Invoke(1f);
 					return Duration > 0 ? Elapsed - Duration : dt;
@@ -243,7 +243,7 @@ namespace DG.Tweening
 
 	public static class DOVirtual
 	{
-		public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+		public static Tween DelayedCall(float delay, TweenCallback callback)
 		{
 			return DOTween.To(null, delay, null, null).OnComplete(callback);
 		}
@@ -262,13 +262,13 @@ namespace DG.Tweening
 			return DOTween.To(t, duration, () => from = t.position, p => t.position = from + (to - from) * p);
 		}
 
-		public static Tweener DOLocalMove(this Transform t, Vector3 to, float duration, bool snapping = false)
+		public static Tweener DOLocalMove(this Transform t, Vector3 to, float duration)
 		{
 			var from = Vector3.zero;
 			return DOTween.To(t, duration, () => from = t.localPosition, p => t.localPosition = from + (to - from) * p);
 		}
 
-		public static Tweener DOLocalMoveY(this Transform t, float to, float duration, bool snapping = false)
+		public static Tweener DOLocalMoveY(this Transform t, float to, float duration)
 		{
 			var from = 0f;
 			return DOTween.To(t, duration, () => from = t.localPosition.y, p =>
@@ -279,7 +279,7 @@ namespace DG.Tweening
 			});
 		}
 
-		public static Tweener DOLocalMoveZ(this Transform t, float to, float duration, bool snapping = false)
+		public static Tweener DOLocalMoveZ(this Transform t, float to, float duration)
 		{
 			var from = 0f;
 			return DOTween.To(t, duration, () => from = t.localPosition.z, p =>
@@ -303,7 +303,7 @@ namespace DG.Tweening
 			return DOTween.To(t, duration, () => from = t.localPosition, p =>
 			{
 				var a = p * vibrato * 2 * Math.PI;
-				var s = p >= 1 ? 0 : strength * (fadeOut ? 1 - p : 1);
+				var s = strength * (1 - p);
 				t.localPosition = from + new Vector3((float)Math.Sin(a) * s, (float)Math.Cos(a * 1.3) * s, 0);
 			}).SetEase(Ease.Linear);
 		}

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-	public class TMP_Text : MaskableGraphic
+	public class TMP_Text : Graphic
 	{
 		[field: SerializeField] public string text { get; set; } = "";
 	}

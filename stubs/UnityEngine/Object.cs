@@ -14,7 +14,6 @@ namespace UnityEngine
 		[NonSerialized] string _name = "";
 		public virtual string name { get => _name; set => _name = value; }
 		public int GetInstanceID() => _id;
-		public override string ToString() => name + " (" + GetType().FullName + ")";
 		internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o._destroyed;
 		public static implicit operator bool(Object o) => Alive(o);
 		public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || ReferenceEquals(a, null) && !Alive(b) || ReferenceEquals(b, null) && !Alive(a);
@@ -110,7 +109,6 @@ namespace UnityEngine
 			Player._objects.Add(this);
 		}
 		public Transform transform => (Transform)_components[0];
-		public GameObject gameObject => this;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 		public bool CompareTag(string t) => tag == t;
@@ -160,7 +158,7 @@ namespace UnityEngine
 		public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
 		public Component GetComponent(Type t) => _components.FirstOrDefault(t.IsInstanceOfType);
 		public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var r = new List<T>();
@@ -191,10 +189,10 @@ namespace UnityEngine
 					continue;
 				var t = g.transform;
 				int i = parts.Length - 2;
-				for (; i >= 0 && parts[i] != ""; i--)
+				for (; i >= 0; i--)
 					if ((t = t._parent) == null || t.name != parts[i])
 						break;
-				if (i < 0 || parts[i] == "" && t._parent == null)
+				if (i < 0)
 					return g;
 			}
 			return null;
@@ -210,9 +208,7 @@ namespace UnityEngine
 		public string tag { get => _go.tag; set => _go.tag = value; }
 		public bool CompareTag(string t) => _go.tag == t;
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component GetComponent(Type t) => _go.GetComponent(t);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
 	}
@@ -263,24 +259,22 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForEndOfFrame { }
+	public sealed class WaitForSeconds
 	{
 		internal readonly float _s;
 		public WaitForSeconds(float seconds) => _s = seconds;
 	}
-	public class WaitForSecondsRealtime : YieldInstruction
+	public class WaitForSecondsRealtime
 	{
 		internal readonly float _s;
 		public WaitForSecondsRealtime(float time) => _s = time;
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour _owner;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
@@ -342,13 +336,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute

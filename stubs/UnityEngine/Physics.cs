@@ -5,12 +5,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+	public enum QueryTriggerInteraction { UseGlobal, Ignore }
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
-		public float distance;
+		public Vector3 point;
 		public Collider collider { get; internal set; }
 		public Transform transform => collider?.transform;
 	}
@@ -92,11 +91,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		[field: SerializeField] public float radius { get; set; } = 0.5f;
-		internal override float Radius => radius;
-	}
+	public class SphereCollider : Collider { }
 
 	public class BoxCollider : Collider
 	{
@@ -105,16 +100,15 @@ namespace UnityEngine
 		internal override Vector3 Half => size / 2;
 	}
 
+	// A sphere as high as the capsule (radius 0.5).
 	public class CapsuleCollider : Collider
 	{
-		[field: SerializeField] public float radius { get; set; } = 0.5f;
 		[field: SerializeField] public float height { get; set; } = 2;
-		internal override float Radius => Math.Max(radius, height / 2);
+		internal override float Radius => Math.Max(0.5f, height / 2);
 	}
 
 	public class CharacterController : CapsuleCollider
 	{
-		public bool isGrounded => transform.position.y <= 0;
 		public void Move(Vector3 motion) => transform.position += motion;
 	}
 
@@ -132,27 +126,30 @@ namespace UnityEngine
 			=> Cast(new Ray(origin, direction), 0, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 			=> Cast(ray, 0, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-			=> Cast(ray, radius, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask)
+			=> Cast(ray, radius, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
 
 		static bool Cast(Ray ray, float radius, out RaycastHit hit, float max, int mask, QueryTriggerInteraction q)
 		{
 			hit = default;
-			hit.distance = float.PositiveInfinity;
+			var nearest = float.PositiveInfinity;
 			foreach (var c in All(mask, q))
-				if (c.Cast(ray, radius, out var t, out var n) && t <= max && t < hit.distance)
-					hit = new RaycastHit { collider = c, distance = t, normal = n, point = ray.GetPoint(t) - n * radius };
+				if (c.Cast(ray, radius, out var t, out var n) && t <= max && t < nearest)
+				{
+					nearest = t;
+					hit = new RaycastHit { collider = c, point = ray.GetPoint(t) - n * radius };
+				}
 			return hit.collider != null;
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-			=> All(layerMask, queryTriggerInteraction).Where(c => c.Distance(position) <= radius).ToArray();
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-			=> All(layerMask, queryTriggerInteraction).Any(c => c.Distance(position) <= radius);
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+			=> All(layerMask, QueryTriggerInteraction.UseGlobal).Where(c => c.Distance(position) <= radius).ToArray();
+		public static bool CheckSphere(Vector3 position, float radius, int layerMask)
+			=> All(layerMask, QueryTriggerInteraction.UseGlobal).Any(c => c.Distance(position) <= radius);
 
 		internal static void Triggers()
 		{
-			var all = All(AllLayers, QueryTriggerInteraction.Collide).ToArray();
+			var all = All(AllLayers, QueryTriggerInteraction.UseGlobal).ToArray();
 			var now = new HashSet<(Collider, Collider)>();
 			foreach (var a in all.Where(c => c.isTrigger))
 				foreach (var b in all)
@@ -185,12 +182,11 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		[field: SerializeField] public float fieldOfView { get; set; } = 60;
-		public int pixelWidth => Screen.width;
+		const float FieldOfView = 60;
 		public int pixelHeight => Screen.height;
 		public static Camera main => Player._objects.Where(g => !g.IsAsset && g.activeInHierarchy && g.tag == "MainCamera")
 			.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-		float Tan => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+		float Tan => (float)Math.Tan(FieldOfView * Mathf.Deg2Rad / 2);
 		public Ray ScreenPointToRay(Vector3 pos)
 		{
 			var d = new Vector3((2 * pos.x / Screen.width - 1) * Tan * Screen.width / Screen.height, (2 * pos.y / Screen.height - 1) * Tan, 1);

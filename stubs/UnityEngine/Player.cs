@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static int _phase;
 		static bool _building, _inFrame;
 		static string _pendingScene;
-		public static float DeltaTime = 1f / 30;
+		const float DeltaTime = 1f / 30;
 		public static string SaveFolder { get; set; } = Environment.GetEnvironmentVariable("RAFT_SAVES") ?? "./saves";
 		public static string ActiveScene { get; private set; }
 		public static void RegisterScene(string name, Action build) => _scenes[name] = build;
@@ -43,12 +43,6 @@ namespace UnityEngine
 			finally { _building = false; }
 			foreach (var mb in _behaviours.ToArray())
 				Sync(mb);
-		}
-
-		public static void Frames(int n)
-		{
-			for (int i = 0; i < n; i++)
-				Frame();
 		}
 
 		public static void Frame()
@@ -273,19 +267,16 @@ namespace UnityEngine
 		static void Write(string prefix, object message) => Console.WriteLine(prefix + (message?.ToString() ?? "Null").Replace("\r", "").Replace('\n', ' '));
 		public static void Log(object message) => Write("", message);
 		public static void LogWarning(object message) => Write("Warning: ", message);
-		public static void LogError(object message) => Write("Error: ", message);
 		public static void LogException(Exception exception) => Write("Exception: ", exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable }
 
 	public static class Application
 	{
 		public static string version => "1.0";
-		public static bool isEditor => false;
 		public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-		public static void Quit() => Debug.Log("Application.Quit");
 	}
 
 	public static class Screen
@@ -304,22 +295,10 @@ namespace UnityEngine
 		internal static Dictionary<string, object> _data;
 		static string File => Path.Combine(Player.SaveFolder, "PlayerPrefs.json");
 		static Dictionary<string, object> Data => _data ??= System.IO.File.Exists(File) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, object>();
-		static T Get<T>(string key, T d) => Data.TryGetValue(key, out var v) ? (T)Convert.ChangeType(v, typeof(T)) : d;
-		static void Set(string key, object v)
+		public static int GetInt(string key) => Data.TryGetValue(key, out var v) ? Convert.ToInt32(v) : 0;
+		public static void SetInt(string key, int value)
 		{
-			Data[key] = v;
-			Save();
-		}
-		public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-		public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-		public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
-		public static void SetString(string key, string value) => Set(key, value);
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key)
-		{
-			Data.Remove(key);
+			Data[key] = value;
 			Save();
 		}
 		public static void Save()

@@ -82,17 +82,10 @@ namespace UnityEngine
 
 		internal static Type Find(string name)
 		{
-			if (_types.TryGetValue(name, out var t))
-				return t;
-			var all = AppDomain.CurrentDomain.GetAssemblies();
-			t = Type.GetType(name) ?? all.Select(a => a.GetType(name)).FirstOrDefault(x => x != null)
-				?? all.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } }).FirstOrDefault(x => x.Name == name);
-			if (t == null)
-				Debug.LogWarning("Unknown type in asset: " + name);
-			return _types[name] = t;
+			if (!_types.TryGetValue(name, out var t))
+				_types[name] = t = Type.GetType(name) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(x => x != null);
+			return t;
 		}
-
-		internal static Type Typed(JToken tok, Type type) => tok is JObject o && o["$type"] is JValue v ? Find((string)v) ?? type : type;
 
 		internal static Object Read(JToken tok, Type type, JsonSerializer s)
 		{
@@ -103,7 +96,7 @@ namespace UnityEngine
 			{
 				if (str != null)
 					return Resources.Load(str, type);
-				var so = ScriptableObject.CreateInstance(Typed(tok, type));
+				var so = ScriptableObject.CreateInstance(type);
 				using (var r = tok.CreateReader())
 					s.Populate(r, so);
 				return so;
@@ -128,13 +121,11 @@ namespace UnityEngine
 		{
 			var g = new GameObject((string)j["name"] ?? "") { IsAsset = true, tag = (string)j["tag"] ?? "Untagged" };
 			g._activeSelf = (bool?)j["active"] ?? true;
-			var layer = j["layer"];
-			g.layer = layer == null ? 0 : layer.Type == JTokenType.String ? LayerMask.NameToLayer((string)layer) : (int)layer;
+			var layer = (string)j["layer"];
+			g.layer = layer == null ? 0 : LayerMask.NameToLayer(layer);
 			foreach (var c in j["components"] ?? new JArray())
 			{
 				var t = Find(c.Type == JTokenType.String ? (string)c : (string)c["type"]);
-				if (t == null)
-					continue;
 				var comp = g.GetComponent(t) is Transform tr && t == tr.GetType() ? tr : g.AddRaw(t);
 				if (c is JObject o)
 					using (var r = o.CreateReader())
@@ -188,23 +179,17 @@ namespace UnityEngine
 		public override bool CanConvert(Type t) => t == typeof(LayerMask);
 		public override object ReadJson(JsonReader reader, Type t, object existing, JsonSerializer s)
 		{
+			// Layer names ("Water,Item") or {"m_Mask": bits}.
 			var tok = JToken.Load(reader);
-			return (LayerMask)(tok.Type == JTokenType.Integer ? (int)tok : tok.Type == JTokenType.String ? LayerMask.GetMask(((string)tok).Split(','))
-				: tok is JArray a ? LayerMask.GetMask(a.Select(x => (string)x).ToArray()) : (int?)tok["m_Mask"] ?? 0);
+			return (LayerMask)(tok.Type == JTokenType.String ? LayerMask.GetMask(((string)tok).Split(',')) : (int)tok["m_Mask"]);
 		}
 		public override void WriteJson(JsonWriter w, object v, JsonSerializer s) => w.WriteValue(((LayerMask)v).value);
 	}
 
 	public static class JsonUtility
 	{
-		public static JsonSerializerSettings Settings => Serial.Settings;
-		public static string ToJson(object obj) => ToJson(obj, false);
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
-			if (obj == null)
-				return "";
-			if (obj is ISerializationCallbackReceiver r)
-				r.OnBeforeSerialize();
 			var s = JsonSerializer.Create(Serial.Settings);
 			var j = new JObject();
 			foreach (var f in Serial.Fields(obj.GetType()))
@@ -212,9 +197,8 @@ namespace UnityEngine
 				var v = f.GetValue(obj);
 				j[f.Name] = v == null ? JValue.CreateNull() : JToken.FromObject(v, s);
 			}
-			return j.ToString(prettyPrint ? Formatting.Indented : Formatting.None);
+			return j.ToString(Formatting.None);
 		}
-		public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Serial.Settings);
 		public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Serial.Settings);
 	}
 
@@ -232,7 +216,7 @@ namespace UnityEngine
 			var tok = JToken.Parse(File.ReadAllText(file));
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
-				o = ScriptableObject.CreateInstance(Serial.Typed(tok, type));
+				o = ScriptableObject.CreateInstance(type);
 				o.name = Path.GetFileName(path);
 				_cache[path] = o;
 				JsonUtility.FromJsonOverwrite(tok.ToString(), o);

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		[NonSerialized] internal Transform _parent;
@@ -28,12 +26,10 @@ namespace UnityEngine
 			get => _parent == null ? m_LocalRotation : _parent.rotation * m_LocalRotation;
 			set => m_LocalRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 lossyScale => _parent == null ? m_LocalScale : Vector3.Scale(_parent.lossyScale, m_LocalScale);
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
-		public Transform parent { get => _parent; set => SetParent(value); }
+		public Vector3 forward => rotation * Vector3.forward;
+		public Transform parent => _parent;
 		public Transform root => _parent == null ? this : _parent.root;
 		public int childCount => _children.Count;
 		public int hierarchyCapacity { get; set; }
@@ -41,7 +37,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 		public void SetAsLastSibling() => Sibling(int.MaxValue);
 		public void SetAsFirstSibling() => Sibling(0);
-		public int GetSiblingIndex() => _parent?._children.IndexOf(this) ?? 0;
 		void Sibling(int i)
 		{
 			if (_parent == null)
@@ -61,22 +56,12 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
 		{
 			this.position = position;
 			this.rotation = rotation;
 		}
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
-		void Turn(Quaternion q, Space s)
-		{
-			if (s == Space.Self)
-				m_LocalRotation = m_LocalRotation * q;
-			else
-				rotation = q * rotation;
-		}
+		public void Rotate(Vector3 axis, float angle) => m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -117,9 +102,8 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		[SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
-		[field: SerializeField] public Vector2 anchoredPosition { get; set; }
-		[field: SerializeField] public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-		public Rect rect => new Rect(-m_SizeDelta.x * pivot.x, -m_SizeDelta.y * pivot.y, m_SizeDelta.x, m_SizeDelta.y);
+		// The pivot is the centre.
+		public Rect rect => new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y);
 	}
 }

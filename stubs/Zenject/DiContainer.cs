@@ -19,7 +19,7 @@ namespace Zenject
 		private readonly Dictionary<Type, object> _singles = new Dictionary<Type, object>();
 		private readonly HashSet<Type> _creating = new HashSet<Type>();
 
-		public DiContainer(DiContainer parent = null)
+		public DiContainer(DiContainer parent)
 		{
 			_parent = parent;
 		}
@@ -34,7 +34,7 @@ namespace Zenject
 
 		public T Resolve<T>() => (T)Resolve(typeof(T), null, null, false, null);
 
-		public T ResolveId<T>(object id) => (T)Resolve(typeof(T), new InjectAttribute { Id = id }, null, false, null);
+		public T ResolveId<T>(object id) => (T)Resolve(typeof(T), id, null, false, null);
 
 		public void Inject(object target)
 		{
@@ -44,11 +44,8 @@ namespace Zenject
 				foreach (var field in type.GetFields(Members))
 				{
 					var attribute = field.GetCustomAttribute<InjectAttribute>();
-					if (attribute == null)
-						continue;
-					var value = Resolve(field.FieldType, attribute, target.GetType(), attribute.Optional, Missing.Value);
-					if (value != Missing.Value)
-						field.SetValue(target, value);
+					if (attribute != null)
+						field.SetValue(target, Resolve(field.FieldType, attribute.Id, target.GetType(), false, null));
 				}
 			}
 		}
@@ -100,11 +97,10 @@ namespace Zenject
 			return result;
 		}
 
-		private object Resolve(Type type, InjectAttribute attribute, Type into, bool optional, object fallback)
+		private object Resolve(Type type, object id, Type into, bool optional, object fallback)
 		{
 			if (type == typeof(DiContainer))
 				return this;
-			var id = attribute?.Id;
 			var matches = Matches(type, id, into, true);
 			if (matches.Count == 0 && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
@@ -154,7 +150,7 @@ namespace Zenject
 					?? constructors.Where(c => c.IsPublic).OrderByDescending(c => c.GetParameters().Length).FirstOrDefault()
 					?? throw new ZenjectException("No public constructor to create '" + type + "'");
 				var arguments = constructor.GetParameters()
-					.Select(p => Resolve(p.ParameterType, p.GetCustomAttribute<InjectAttribute>(), type, p.HasDefaultValue || p.GetCustomAttribute<InjectAttribute>()?.Optional == true, p.HasDefaultValue ? p.DefaultValue : null))
+					.Select(p => Resolve(p.ParameterType, p.GetCustomAttribute<InjectAttribute>()?.Id, type, p.HasDefaultValue, p.DefaultValue))
 					.ToArray();
 				instance = constructor.Invoke(arguments);
 			}

@@ -66,7 +66,6 @@ namespace Zenject
 	public class InjectAttribute : Attribute
 	{
 		public object Id;
-		public bool Optional;
 	}
 
 	public class ZenjectException : Exception

@@ -13,24 +13,12 @@ namespace Acme.Gui.Interfaces
 		void Unlisten();
 	}
 
-	// What a window manager shows: an AbstractWindowPrefab or an IPanelContainer (a plain view component is just (de)activated).
+	// What a window manager shows: an AbstractWindowPrefab (the HUD's is also an IPanelContainer).
 	public interface IWindowView
 	{
-		void Show(Action listen)
-		{
-			(this as Component)?.gameObject.SetActive(true);
-			listen?.Invoke();
-		}
-
-		void Hide(Action onComplete)
-		{
-			(this as Component)?.gameObject.SetActive(false);
-			onComplete?.Invoke();
-		}
-
-		void Unlisten()
-		{
-		}
+		void Show(Action listen);
+		void Hide(Action onComplete);
+		void Unlisten();
 	}
 
 	public interface IPanelContainer : IWindowView

@@ -59,6 +59,11 @@ namespace Host
 			["UIInventoryInfoPanel._items"] = new Vector3(1000, 0, 4), ["UIChestPanel._grid"] = new Vector3(1000, 0, 5),
 			["UIStationAbstractPanel._gridInput"] = new Vector3(1000, 0, 3), ["UIManufacturePanel._gridOutput"] = new Vector3(1000, -200, 3),
 		};
+		// The panel a view shows and hides a reference with: the scene lays the reference out under it.
+		static readonly Dictionary<string, string> _under = new Dictionary<string, string>
+		{
+			["UIManufacturePanel._gridInput"] = "_stationPanel", ["UIManufacturePanel._gridOutput"] = "_stationPanel", ["UIChristmasPanel._take"] = "_giftsPanel",
+		};
 		static readonly List<Component> _made = new List<Component>();
 		static GameObject _project;
 		static Transform _canvas;
@@ -91,7 +96,7 @@ namespace Host
 			Add<FishingRodTag>(Obj("FishingRod", camera.transform));
 			Add<HookDrawer>(new GameObject("Hook"), "{\"_speed\":12,\"_gravity\":9.8,\"_mask\":\"Item\",\"_maskHit\":\"Water,Item\",\"_hookBackSpeed\":3}");
 			Add<FishingDrawer>(new GameObject("Bobber"), "{\"_speed\":10,\"_gravity\":9.8}");
-			Add<BuilderPreview>(new GameObject("BuilderPreview"));
+			Add<BuilderPreview>(new GameObject("BuilderPreview"), "{\"_right\":\"Right\",\"_wrong\":\"Wrong\"}");
 			var area = Add<SharkWaypoints>(new GameObject("SharkWaypoints"), "{\"_radius\":25,\"_length\":16}");
 			var shark = Obj("Shark", null, "Enemy", "Enemy");
 			shark.transform.position = new Vector3(25, -1, 0);
@@ -198,7 +203,7 @@ namespace Host
 			for (var t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (var f in t.GetFields(Fields))
 					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(c) == null)
-						f.SetValue(c, Make(f, f.FieldType, f.Name, c.transform, depth));
+						f.SetValue(c, Make(f, f.FieldType, f.Name, _under.TryGetValue(c.GetType().Name + "." + f.Name, out var panel) ? ((GameObject)c.GetType().GetField(panel, Fields).GetValue(c)).transform : c.transform, depth));
 		}
 
 		static object Make(FieldInfo f, Type type, string name, Transform parent, int depth, bool slot = false)

@@ -92,7 +92,7 @@ namespace Tests
 			log += Game.Play("tap " + Tree + "_advertise", "tap " + Tree + "_dublonsLock", "frames 2", "screen");
 			foreach (var shown in new[] { "_giftsPanel", "_gift/_icon sprite=Rope", "_gift/_amount text=\"2\"", "_extraGift/_amount text=\"12\"", "_dublons text=\"88\"", "_dublonsLock", "_extraGiftLock" })
 				Assert.Contains(Tree + shown, log);
-			log += Game.Play("tap " + Tree + "_take", "frames 2", "screen");
+			log += Game.Play("tap " + Tree + "_giftsPanel/_take", "frames 2", "screen");
 			Assert.Equal((2, 0), (Count("Rope"), Game.Get<SaveGameManager>().GetPlayer().Dublon));
 			Assert.Contains("Canvas/HudPanelView", log.Substring(log.LastIndexOf("> screen")));
 			Assert.DoesNotContain("Exception", log);

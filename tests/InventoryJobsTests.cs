@@ -76,7 +76,7 @@ namespace Tests
 			Assert.Equal(0, Count("CupEmpty"));
 			Wait(20);
 			var screen = Game.Play("frames 40", "screen");
-			Assert.Contains(Side + "UIManufacturePanel/_gridOutput" + Cell + "/_icon sprite=CupWater", screen);
+			Assert.Contains(Side + "UIManufacturePanel/_stationPanel/_gridOutput" + Cell + "/_icon sprite=CupWater", screen);
 			log += Game.Play("tap " + Side + "UIManufacturePanel/_advertise", "tap Canvas/UIBackpackView/_close", "frames 2", Marker + "#2", "frames 40");
 			Assert.Equal(2, Count("CupWater"));
 			Wait(20);

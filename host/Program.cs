@@ -122,7 +122,7 @@ namespace Host
 		// PATH is names from a root down, as `screen` prints them; "Name#2" is the second active child of that name.
 		static GameObject Find(string path)
 		{
-			IEnumerable<GameObject> level = Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject);
+			var level = Children(null);
 			GameObject found = null;
 			foreach (var part in path.Split('/'))
 			{
@@ -135,12 +135,32 @@ namespace Host
 			return found;
 		}
 
-		static IEnumerable<GameObject> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject);
+		static IEnumerable<GameObject> Children(Transform t) => t == null
+			? Object.FindObjectsOfType<Transform>().Where(r => r.parent == null).Select(r => r.gameObject)
+			: Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject);
+
+		// The world as the renderer would draw it: each active object with a collider or a renderer, outside the canvas and the contexts.
+		static void World(IEnumerable<GameObject> level, string path)
+		{
+			var seen = new Dictionary<string, int>();
+			foreach (var go in level.Where(g => g.activeSelf))
+			{
+				seen[go.name] = seen.TryGetValue(go.name, out var n) ? n + 1 : 1;
+				if (go.GetComponent<Canvas>() || go.GetComponent<Context>())
+					continue;
+				var at = path + go.name + (seen[go.name] > 1 ? "#" + seen[go.name] : "");
+				var renderer = go.GetComponent<Renderer>();
+				if (renderer || go.GetComponent<Collider>())
+					Console.WriteLine(at + " position=" + go.transform.position + (renderer && renderer.material ? " material=" + renderer.material.name : ""));
+				World(Children(go.transform), at + "/");
+			}
+		}
 
 		static void Screen()
 		{
 			if (Camera.main)
 				Console.WriteLine("Camera position=" + Camera.main.transform.position);
+			World(Children(null), "");
 			foreach (var canvas in Object.FindObjectsOfType<Canvas>())
 				Print(canvas.transform, canvas.name);
 		}

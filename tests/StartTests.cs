@@ -11,6 +11,7 @@ namespace Tests
 			var hud = Game.Play("frames 60", "screen");
 			Assert.Contains("Canvas/HudPanelView/UIHudControlsPanel/_craftingButton", hud);
 			Assert.Contains("sprite=Hook", hud);
+			Assert.Contains("\nSpawnGroup/Crate(Clone) position=(0.00, 0.30, 5.00)\n", hud);
 
 			Game.Play("tap Canvas/HudPanelView/UIHudControlsPanel/_craftingButton");
 			var crafting = Game.Screen();

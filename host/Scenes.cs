@@ -108,7 +108,7 @@ namespace Host
 				typeof(UIHudDamagePanel), typeof(UIFishingBobber), typeof(UIHudMarkerView), typeof(UIConsoleView), typeof(UIHudQuestPanel),
 				typeof(UIBackpackView), typeof(UICraftingView), typeof(UIPauseView), typeof(UIInventoryPanel), typeof(UIInventoryInfoPanel),
 				typeof(UIChestPanel), typeof(UIManufacturePanel), typeof(UIFabricPanel), typeof(UICollectorPanel), typeof(UIChristmasPanel),
-				typeof(UIRecipesPanel), typeof(UICraftInfoPanel), typeof(UIDragItem), typeof(InteractableSelecterInventory));
+				typeof(UIRecipesPanel), typeof(UICraftInfoPanel), typeof(UIDragItem), typeof(InteractableSelecterInventory), typeof(InteractableDescription.Views.SimpleDescription));
 			Fill();
 		}
 
@@ -172,7 +172,7 @@ namespace Host
 
 		static void Set(object target, string field, object value) => target.GetType().GetField(field, Fields).SetValue(target, value);
 
-		// Views under the canvas, bound by their type; windows and panels start hidden (opening or attaching shows them).
+		// Views under the canvas, bound by their type; windows, panels and description pop-ups start hidden (opening or attaching shows them).
 		// The interactable tree's root (InteractableView) is the canvas itself; each window is a node of it named by its type.
 		static void View(params Type[] types)
 		{
@@ -186,7 +186,7 @@ namespace Host
 					Set(go.AddComponent<InteractableWindow>(), "_uid", type.Name);
 				_made.Add(view);
 				_views.Bound.Add(view);
-				if ((view is AbstractPanel || view is AbstractWindowPrefab) && !_shown.Contains(type))
+				if ((view is AbstractPanel || view is AbstractWindowPrefab || view is InteractableDescription.Views.BaseDescription) && !_shown.Contains(type))
 					go.SetActive(false);
 			}
 		}

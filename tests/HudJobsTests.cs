@@ -93,6 +93,20 @@ namespace Tests
 			Assert.NotEqual(language, settings.Language);
 		}
 
+		[Fact]
+		public void TappedStatusIconShowsItsDescriptionUntilTappedAgain()
+		{
+			Game.Start();
+			const string Bar = "tap " + Hud + "UIHudStatusBar/", Pop = "Canvas/SimpleDescription/";
+			var hunger = Game.Play("frames 10", Bar + "Hunger", "screen");
+			Assert.Contains(Pop + "_title text=\"Hunger\"", hunger);
+			Assert.Contains("_text text=\"Eat to keep it up, or your health falls.\"", hunger);
+			var thirst = Game.Play(Bar + "Thirst", "screen");
+			Assert.Contains(Pop + "_title text=\"Thirst\"", thirst);
+			Assert.Contains("_text text=\"Drink fresh water to keep it up, or your health falls.\"", thirst);
+			Assert.DoesNotContain("Canvas/SimpleDescription", Game.Play(Bar + "Thirst", "screen"));
+		}
+
 		static int Items() => Object.FindObjectsOfType<PickableComponent>().Length;
 
 		[Fact]

@@ -145,6 +145,7 @@ namespace Installers
 			Container.BindInterfacesAndSelfTo<TutorialManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<WorldTimeManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<InteractableManager>().AsSingle().NonLazy();
+			Container.Bind<InteractableDescription.Controllers.DescriptionManager>().AsSingle().NonLazy();
 		}
 
 		private void InstallInventory()

@@ -99,9 +99,12 @@ namespace Tests
 		{
 			Game.Start();
 			Progress();
+			Game.Play("stick Straight 1", "frames 20", "stick Straight 0", "frames 1");
+			var (thirst, position) = (Game.Get<PlayerStatus>().Thirst.Value, Camera.main.transform.position);
 			Game.Play("quit");
 			Game.Start(keep: true);
 			AssertBack(Game.Play("frames 30", "screen"));
+			Assert.Equal((99, thirst, position), (thirst, Game.Get<PlayerStatus>().Thirst.Value, Camera.main.transform.position));
 			var statistics = Game.Get<StatisticsManager>();
 			Assert.Equal(2, statistics.Get("player.gameLaunch"));
 			Assert.Equal(2, statistics.GetLocalEntry("hook.dropDistance").Total);
@@ -160,6 +163,7 @@ namespace Tests
 			Progress();
 			Die();
 			AssertBack(Game.Play(Close, Next, "frames 30", "tap Canvas/RespawnWindowView/_respawnByDublon", "frames 30", "screen"));
+			Assert.Equal(100, Game.Get<PlayerStatus>().Health.Value);
 			Assert.Equal(0, Game.Get<SaveGameManager>().GetPlayer().Dublon);
 		}
 	}

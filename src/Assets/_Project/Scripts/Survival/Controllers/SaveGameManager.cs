@@ -1,4 +1,4 @@
-// Loads and saves the game: the player (through PlayerManager) with its containers, the raft, the quests, the tutorial and the statistics (launches, play time).
+// Loads and saves the game: the player (through PlayerManager) with its containers, statuses and position, the raft, the quests, the tutorial and the statistics (launches, play time).
 using System;
 using System.Collections.Generic;
 using Construct.Model;
@@ -10,6 +10,7 @@ using Save.Models;
 using Statistics;
 using Statistics.Signals;
 using Survival.Models;
+using Survival.Views;
 using Things.Models;
 using UnityEngine;
 
@@ -27,13 +28,18 @@ namespace Survival.Controllers
 		private readonly StatisticsManager _statistics;
 		private readonly StatisticsInc _inc;
 		private readonly StatisticsAdd _add;
+		private readonly PlayerStatus _status;
+		private readonly Movement _movement;
 		private readonly bool _isNew;
 		private bool _loaded;
 		private float _time = Time.time;
 
 		public SaveGameManager(PlayerManager players, Builder builder, QuestManager quests, TutorialManager tutorial,
-			StackContainer inventory, StartIngridients start, UnLoadLevel unLoadLevel, StatisticsManager statistics, StatisticsInc inc, StatisticsAdd add)
+			StackContainer inventory, StartIngridients start, UnLoadLevel unLoadLevel, StatisticsManager statistics, StatisticsInc inc, StatisticsAdd add,
+			PlayerStatus status, Movement movement)
 		{
+			_status = status;
+			_movement = movement;
 			_statistics = statistics;
 			_inc = inc;
 			_add = add;
@@ -79,6 +85,14 @@ namespace Survival.Controllers
 
 			Put(player.SavedItems);
 			player.SavedItems = null;
+			if (!_isNew && !player.IsDie)
+			{
+				_status.Health.SetValue(player.Health);
+				_status.Hunger.SetValue(player.Hunger);
+				_status.Thirst.SetValue(player.Thirst);
+				_movement.transform.position = player.Position;
+			}
+
 			player.IsDie = false;
 			_builder.Load();
 			_quests.Load();
@@ -104,6 +118,11 @@ namespace Survival.Controllers
 
 			_add.Fire("player.gameTime", Time.time - _time);
 			_time = Time.time;
+			var player = GetPlayer();
+			player.Health = _status.Health.Value;
+			player.Hunger = _status.Hunger.Value;
+			player.Thirst = _status.Thirst.Value;
+			player.Position = _movement.transform.position;
 			_players.Save();
 			_builder.Save();
 			_quests.Save();

@@ -125,6 +125,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ASecondDeathAfterADublonRespawnShowsTheResourcesOnce()
+		{
+			Game.Start();
+			Game.Play("frames 30");
+			Game.Get<StatisticsAdd>().Fire("resource.collected.all", 4);
+			Die();
+			Game.Play(Close, Next, "frames 30", "tap Canvas/RespawnWindowView/_respawnByDublon", "frames 30");
+			Die();
+			Assert.Contains("StatisticsWindowView/_resource text=\"4\"", Game.Play(Close, "frames 30", "screen"));
+		}
+
+		[Fact]
 		public void GameOverAnnouncesTheUpdateWithItsTextsAndSocialLink()
 		{
 			Game.Start();

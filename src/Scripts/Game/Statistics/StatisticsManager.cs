@@ -153,7 +153,8 @@ namespace Statistics
         {
             foreach (var keyValuePair in _localEntries)
             {
-                _globalEntries.Add(keyValuePair.Key, keyValuePair.Value);
+                var entry = keyValuePair.Value;
+                _globalEntries.Add(keyValuePair.Key, new StatisticEntry(entry.Total) { Average = entry.Average, Count = entry.Count, Last = entry.Last });
             }
             foreach (var keyValuePair in _local)
             {

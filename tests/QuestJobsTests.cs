@@ -88,5 +88,17 @@ namespace Tests
 			Assert.Contains(selecter, open);
 			Assert.DoesNotContain(selecter, Game.Play("tap " + recipes + "UIRecipeSlot(Clone)#9", "frames 3", "screen"));
 		}
+
+		[Fact]
+		public void AQuestHighlightComesBackAfterARestart()
+		{
+			Game.Start();
+			Game.Play("frames 1");
+			Game.Get<QuestSignals>().Awake.Fire("Tutorial10");
+			Game.Play("quit");
+			Game.Start(keep: true);
+			var open = Game.Play("frames 1", "tap " + Hud + "_craftingButton", "frames 3", "screen");
+			Assert.Contains("UIRecipesPanel/_recipesContainer/InteractableSelecter(Clone)\n", open);
+		}
 	}
 }

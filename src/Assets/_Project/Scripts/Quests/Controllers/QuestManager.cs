@@ -336,6 +336,7 @@ namespace Quests
                     var conditions = GetActualCondition(questDb, q);
                     var entry = new QuestEntry(q.U, q.T, q.S, conditions);
                     _quests.Add(entry);
+                    _registerInteractable.Fire(questDb.InteractableSelect);
                     foreach (var questEntry in entry.Conditions)
                     {
                         _statistic.Listen(questEntry.Key);

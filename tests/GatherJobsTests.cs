@@ -78,6 +78,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APickedCrateComesBackHalfAnHourLater()
+		{
+			Game.Start();
+			Game.Play("frames 30", "stick Straight 1", "frames 60", "stick Straight 0", "frames 1", "tap " + Action, "stick Straight -1", "frames 60", "stick Straight 0");
+			Assert.Null(GameObject.Find("Crate(Clone)"));
+			var log = Game.Play("tap " + Hud + "_craftingButton", "frames 54000", "tap Canvas/UICraftingView/_close", "frames 1");
+			Assert.NotNull(GameObject.Find("Crate(Clone)"));
+			Assert.DoesNotContain("Exception", log);
+		}
+
+		[Fact]
 		public void DublonChestButtonGrantsNothingWithoutAnAd()
 		{
 			Game.Start();

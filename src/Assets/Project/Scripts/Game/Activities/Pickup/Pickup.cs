@@ -99,7 +99,7 @@ namespace Survival.Activities
 				_addSpecialItem.Fire(_current.Uid);
 			}
 
-			UnityEngine.Object.Destroy(_current.gameObject);
+			_current.Destroy();
 		}
 	}
 }

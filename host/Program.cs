@@ -142,13 +142,11 @@ namespace Host
 		// The world as the renderer would draw it: each active object with a collider or a renderer, outside the canvas and the contexts.
 		static void World(IEnumerable<GameObject> level, string path)
 		{
-			var seen = new Dictionary<string, int>();
-			foreach (var go in level.Where(g => g.activeSelf))
+			foreach (var (go, name) in Named(level))
 			{
-				seen[go.name] = seen.TryGetValue(go.name, out var n) ? n + 1 : 1;
 				if (go.GetComponent<Canvas>() || go.GetComponent<Context>())
 					continue;
-				var at = path + go.name + (seen[go.name] > 1 ? "#" + seen[go.name] : "");
+				var at = path + name;
 				var renderer = go.GetComponent<Renderer>();
 				if (renderer || go.GetComponent<Collider>())
 					Console.WriteLine(at + " position=" + go.transform.position + (renderer && renderer.material ? " material=" + renderer.material.name : ""));
@@ -186,11 +184,18 @@ namespace Host
 					shows.Add("size=" + rect.sizeDelta.x.ToString("0.##", CultureInfo.InvariantCulture) + "x" + rect.sizeDelta.y.ToString("0.##", CultureInfo.InvariantCulture));
 			}
 			Console.WriteLine(path + string.Concat(shows.Where(s => s.Trim() != "").Select(s => " " + s.Trim())));
+			foreach (var (child, name) in Named(Children(t)))
+				Print(child.transform, path + "/" + name);
+		}
+
+		// The active objects of a level with their names as a path gives them: "Name#2" for the second of that name.
+		static IEnumerable<(GameObject, string)> Named(IEnumerable<GameObject> level)
+		{
 			var seen = new Dictionary<string, int>();
-			foreach (var child in Children(t).Where(g => g.activeSelf))
+			foreach (var go in level.Where(g => g.activeSelf))
 			{
-				seen[child.name] = seen.TryGetValue(child.name, out var n) ? n + 1 : 1;
-				Print(child.transform, path + "/" + child.name + (seen[child.name] > 1 ? "#" + seen[child.name] : ""));
+				seen[go.name] = seen.TryGetValue(go.name, out var n) ? n + 1 : 1;
+				yield return (go, go.name + (seen[go.name] > 1 ? "#" + seen[go.name] : ""));
 			}
 		}
 	}

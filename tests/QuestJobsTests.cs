@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using InteractableInterface.Signals;
 using Containers.Controllers;
 using Quests;
 using Quests.Enums;
@@ -99,6 +101,21 @@ namespace Tests
 			Game.Start(keep: true);
 			var open = Game.Play("frames 1", "tap " + Hud + "_craftingButton", "frames 3", "screen");
 			Assert.Contains("UIRecipesPanel/_recipesContainer/InteractableSelecter(Clone)\n", open);
+		}
+
+		[Fact]
+		public void AStepOfSupportStepsAloneEndsWhenItsHighlightedRecipeIsTapped()
+		{
+			Game.Start();
+			Game.Play("frames 1");
+			var support = new List<Select> { new Select { Path = "Main.UICraftingView", ComponentUid = "Rope" } };
+			Game.Get<RegisterInteractable>().Fire(new List<SelectSteps> { new SelectSteps { SupportSteps = support } });
+			const string recipes = "Canvas/UICraftingView/_main/UIRecipesPanel/_recipesContainer/";
+			var open = Game.Play("tap " + Hud + "_craftingButton", "frames 3", "screen");
+			Assert.Contains(recipes + "InteractableSelecter(Clone)\n", open);
+			var tapped = Game.Play("tap " + recipes + "UIRecipeSlot(Clone)", "frames 3", "screen");
+			Assert.DoesNotContain("Exception", open + tapped);
+			Assert.DoesNotContain(recipes + "InteractableSelecter(Clone)\n", tapped);
 		}
 	}
 }

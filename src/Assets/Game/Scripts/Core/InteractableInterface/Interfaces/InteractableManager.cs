@@ -183,9 +183,9 @@ namespace InteractableInterface
             
             if (_nowPath == path && _nowComponentUid == componetnUid)
             {
-                var currentIndex = _now.MainSteps.FindIndex(f => f.Path == path && f.ComponentUid == componetnUid);
+                var currentIndex = _now.MainSteps?.FindIndex(f => f.Path == path && f.ComponentUid == componetnUid) ?? -1;
 
-                if (++currentIndex < _now.MainSteps.Count)
+                if (++currentIndex < (_now.MainSteps?.Count ?? 0))
                 {
                     RemoveSelectComponent(_nowPath, _nowComponentUid);
                     var step = _now.MainSteps[currentIndex];
@@ -275,7 +275,10 @@ namespace InteractableInterface
                 return;
             }
 
-            RemoveSelectComponent(_nowPath, _nowComponentUid);
+            if (!string.IsNullOrEmpty(_nowPath))
+            {
+                RemoveSelectComponent(_nowPath, _nowComponentUid);
+            }
             AddSelectComponent(step.Path, step.ComponentUid);
             SetNow(step.Path, step.ComponentUid);
             Update();

@@ -1,5 +1,8 @@
 using Construct;
 using Construct.Model;
+using InteractableInterface.Signals;
+using Markers.Signals;
+using Markers.Models;
 using Other;
 using Other.Enums;
 using Setting.Models;
@@ -162,6 +165,34 @@ namespace Tests
 			log += Game.Play("stick Straight 1", "frames 60", "stick Straight 0", "frames 20");
 			Assert.True(player.position.y > 2 && Quaternion.Angle(door.localRotation, Quaternion.identity) < 1);
 			Assert.DoesNotContain("Exception", log);
+		}
+
+		[Fact]
+		public void MarkersAddedOrRemovedWhileTheHudIsHiddenOrHidingUpdateTheInterfaceTreeOnceItShows()
+		{
+			Game.Start();
+			Game.Play("frames 10");
+			var trees = 0;
+			Game.Get<UpdateInterfaceTree>().Listen(() => trees++);
+			var (add, remove) = (Game.Get<ListenMarker>(), Game.Get<UnlistenMarker>());
+			var (one, two) = (new Marker("One", "Grill", new Vector3(0, 0, 5), 1), new Marker("Two", "Grill", new Vector3(0, 0, -5), 1));
+			int Paused(System.Action during)
+			{
+				var before = trees;
+				Game.Play("tap " + Hud + "UIHudControlsPanel/_pauseButton", "frames 5");
+				during();
+				Game.Play("tap " + Pause + "_close", "frames 30");
+				return trees - before;
+			}
+			var noise = Paused(() => { });
+			Assert.Equal(noise + 1, Paused(() => add.Fire(one)));
+			Assert.Equal(noise + 1, Paused(() => remove.Fire(one)));
+			add.Fire(two);
+			Assert.Equal(noise + 1, Paused(() => { }));
+			var shown = trees;
+			remove.Fire(two);
+			Game.Play("frames 2");
+			Assert.Equal(shown + 1, trees);
 		}
 	}
 }

@@ -55,6 +55,22 @@ namespace Markers
             }
         }
 
+        private void OnEnable()
+        {
+            if (_updateTree)
+            {
+                UpdateTree();
+                _updateTree = false;
+            }
+        }
+
+        private void OnDisable()
+        {
+            if (_routineWaitUpdate == null) return;
+            _routineWaitUpdate = null;
+            _updateTree = true;
+        }
+
         public void OnCreate(Marker marker)
         {
             var ui = Instantiate(_marker, transform, false);
@@ -82,8 +98,10 @@ namespace Markers
             _markers.Remove(marker);
             _objects[marker.Uid].Destroy();
             _objects.Remove(marker.Uid);
-            if (_routineWaitUpdate == null)
-                _routineWaitUpdate = StartCoroutine(UpdateInteractableTree());
+            if (gameObject.activeInHierarchy)
+                UpdateTree();
+            else
+                _updateTree = true;
         }
 
         private IEnumerator UpdateInteractableTree()

@@ -201,6 +201,7 @@ namespace UnityEngine
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int f) => Math.Abs(f);
+		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);

@@ -166,10 +166,10 @@ namespace Markers
                 _uiDirection = _vector3 -
                                _uiPointer.UiPosition;
                 _uiDirection.z = 0; //убираем z координату
-                _vectorLenght = _uiDirection.sqrMagnitude > _circleRad
+                _vectorLenght = _uiDirection.sqrMagnitude > _circleRad || _uiDirection.sqrMagnitude == 0f
                     ? 1f
-                    : _circleRad /
-                      _uiDirection.sqrMagnitude;
+                    : Mathf.Sqrt(_circleRad /
+                      _uiDirection.sqrMagnitude);
                 _vector3 = _uiPointer.UiPosition - _uiDirection * _vectorLenght;
                 _vector3 = UiPointer.ClampVector(_vector3, _vector3Min, _vector3Max);
                 _objects[marker.Uid].Activate();

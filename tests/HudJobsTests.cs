@@ -194,5 +194,16 @@ namespace Tests
 			Game.Play("frames 2");
 			Assert.Equal(shown + 1, trees);
 		}
+
+		[Fact]
+		public void HidingThePauseWindowCompletesOnce()
+		{
+			Game.Start();
+			Game.Play("frames 10", "tap " + Hud + "UIHudControlsPanel/_pauseButton", "frames 30");
+			var completed = 0;
+			Game.Get<PauseManager>().Hide(() => completed++);
+			Game.Play("frames 30");
+			Assert.Equal(1, completed);
+		}
 	}
 }

@@ -89,8 +89,9 @@ namespace Survival.Views
 
             foreach (var child in children)
             {
+                if (child == self) continue;
                 child.alpha = 0.75f;
-                child.DoAlpha(0f, 0.2f).OnComplete(()=> base.Hide(onComplete));
+                child.DoAlpha(0f, 0.2f);
             }
         }
 

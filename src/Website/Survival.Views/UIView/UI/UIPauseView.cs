@@ -76,6 +76,7 @@ namespace Survival.Views
 
             foreach (var child in children)
             {
+                if (child == self) continue;
                 child.alpha = 1;
             }
         }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using InteractableInterface.Signals;
+using InteractableInterface.StandartView;
 using Containers.Controllers;
 using Quests;
 using Quests.Enums;
@@ -116,6 +117,14 @@ namespace Tests
 			var tapped = Game.Play("tap " + recipes + "UIRecipeSlot(Clone)", "frames 3", "screen");
 			Assert.DoesNotContain("Exception", open + tapped);
 			Assert.DoesNotContain(recipes + "InteractableSelecter(Clone)\n", tapped);
+		}
+
+		[Fact]
+		public void AHighlightActiveBeforeItHasATargetStaysQuiet()
+		{
+			Game.Start();
+			new UnityEngine.GameObject("Selecter").AddComponent<InteractableSelecter>();
+			Assert.DoesNotContain("Exception", Game.Play("frames 2"));
 		}
 	}
 }

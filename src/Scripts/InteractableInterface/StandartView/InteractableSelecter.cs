@@ -69,6 +69,10 @@ namespace InteractableInterface.StandartView
 		}
 		private void FixedUpdate()
 		{
+			if (_objectTransform == null)
+			{
+				return;
+			}
 			if (base.transform.position != _objectTransform.position)
 			{
 				base.transform.position = _objectTransform.position;

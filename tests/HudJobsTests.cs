@@ -13,8 +13,10 @@ using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
 using Survival.Windows;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -204,6 +206,23 @@ namespace Tests
 			Game.Get<PauseManager>().Hide(() => completed++);
 			Game.Play("frames 30");
 			Assert.Equal(1, completed);
+		}
+
+		[Fact]
+		public void ExperienceGainedAfterAPauseThatCutItsShowingShortStillShows()
+		{
+			Game.Start();
+			Game.Play("frames 10");
+			var panel = Object.FindObjectOfType<UIExpiriencePanel>();
+			var entry = new GameObject("Entry").AddComponent<Text>();
+			entry.transform.SetParent(panel.transform, false);
+			entry.gameObject.SetActive(false);
+			typeof(UIExpiriencePanel).GetField("_objects", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(panel, new[] { entry });
+			Game.Get<AddExpirience>().Fire(5);
+			Game.Play("tap " + Hud + "UIHudControlsPanel/_pauseButton", "frames 5", "tap " + Pause + "_close", "frames 30");
+			Game.Get<AddExpirience>().Fire(7);
+			Game.Play("frames 1");
+			Assert.Equal(("+ 7", true), (entry.text, entry.gameObject.activeSelf));
 		}
 	}
 }

@@ -53,6 +53,7 @@ namespace Survival.Views.UIPanels
     {
       if(_routine != null) 
         StopCoroutine(_routine);
+      _routine = null;
 
       foreach (var obj in _objects)
         obj.gameObject.SetActive(false);

@@ -69,6 +69,7 @@ namespace Host
 						var delta = new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1]));
 						arg = string.Join(" ", words.Skip(1).Take(words.Length - 3));
 						Send<IPointerDownHandler>(arg, (h, e) => h.OnPointerDown(e));
+						Send<IBeginDragHandler>(arg, (h, e) => h.OnBeginDrag(e), delta);
 						Send<IDragHandler>(arg, (h, e) => h.OnDrag(e), delta);
 						Frames(1);
 						Send<IEndDragHandler>(arg, (h, e) => h.OnEndDrag(e), delta);

@@ -6,6 +6,7 @@ using Survival.Models;
 using Survival.Signals;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -144,6 +145,23 @@ namespace Tests
 			Assert.Contains(Belt + "#4/_amount text=\"1\"", screen);
 			Assert.Contains(Belt + "#6/_icon sprite=CupEmpty", screen);
 			Assert.DoesNotContain("Exception", screen);
+		}
+
+		class DragOrder : MonoBehaviour, IBeginDragHandler, IDragHandler
+		{
+			public string Seen = "";
+			public void OnBeginDrag(PointerEventData data) => Seen += "begin ";
+			public void OnDrag(PointerEventData data) => Seen += "drag ";
+		}
+
+		[Fact]
+		public void ADragOnABackpackCellBeginsBeforeItMoves()
+		{
+			Game.Start();
+			Game.Play("frames 2", "tap " + Hud + "UIHudControlsPanel/_backpackButton", "frames 1");
+			var order = GameObject.Find(Pack + "_belt" + Cell).AddComponent<DragOrder>();
+			Game.Play("drag " + Pack + "_belt" + Cell + " 0 0");
+			Assert.Equal("begin drag ", order.Seen);
 		}
 	}
 }

@@ -104,7 +104,7 @@ namespace Survival.Views
                 if (point.Element != null && !point.Element.IsFree) continue;
 
                 point.Element = null;
-                index++;
+                index = point.Index + 1;
                 
                 if (index == _pointsList.Count) return;
                 

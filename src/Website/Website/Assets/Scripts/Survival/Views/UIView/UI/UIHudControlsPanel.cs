@@ -122,6 +122,7 @@ namespace Survival.Views.UIView
             _pauseButton.Unlisten();
             _mapButton.Unlisten();
             _backpackButton.Unlisten();
+            _craftingButton.Unlisten();
             _buttonDubli.Unlisten();
         }
 

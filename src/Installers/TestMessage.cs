@@ -17,7 +17,7 @@ namespace Installers
             var kOfSize = Screen.width / 1024f;
             var sizeByWidth = (int)(30 * kOfSize);
             _upRect = new Rect(0f, 0f, Screen.width, sizeByWidth);
-            _downRect = new Rect(0f, Screen.height - 30, Screen.width, sizeByWidth);
+            _downRect = new Rect(0f, Screen.height - sizeByWidth, Screen.width, sizeByWidth);
             _style = new GUIStyle();
             _style.normal.textColor = Color.red;
             _style.fontSize = sizeByWidth;

@@ -54,6 +54,8 @@ namespace Survival.Views.Panels
       var amount = _healthSize * value;
       if (amount < _health.sizeDelta.x)
       {
+        if (_routine != null)
+          StopCoroutine(_routine);
         _routine = StartCoroutine(HealthDown());
       }
       _health.sizeDelta = new Vector2(amount, _health.sizeDelta.y);

@@ -67,12 +67,11 @@ namespace Survival.Views.UIPanels
         {
           var instantiate = _container.InstantiatePrefab(_recipePrefab).GetComponent<UIRecipeSlot>();
           instantiate.transform.SetParent(_recipesContainer, false);
-          var interactableComponent = instantiate.GetComponent<InteractableComponent>();
-          interactableComponent.SetComponentUid(recipe.Uid);
           instantiate.Deselect();
           _recipes.Add(instantiate);
         }
         
+        _recipes[counter].GetComponent<InteractableComponent>().SetComponentUid(recipe.Uid);
         _recipes[counter].gameObject.SetActive(true);
         _recipes[counter].Set(_localization.Get(recipe.Uid, "Name"), recipe.Icon);
         _recipes[counter].Listen(counter, _onSelect);

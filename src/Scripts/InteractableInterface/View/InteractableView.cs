@@ -68,6 +68,11 @@ namespace InteractableInterface.View
 		}
 		public void Deselect(ComponentData component)
 		{
+			if (_routine != null)
+			{
+				base.StopCoroutine(_routine);
+				_routine = null;
+			}
 			if (component.IComponent.IsCustomizedSelect)
 			{
 				component.IComponent.Deselect();

@@ -11,10 +11,11 @@ namespace Survival.Widgets
 
         public void OnEnable()
         {
-            transform.DOKill(true);
+            if (transform.DOKill() == 0)
+                _zStart = transform.localPosition.z;
 
             var position = transform.localPosition;
-            _zStart = position.z;
+            position.z = _zStart;
             transform.localPosition = position;
 
             transform.DOLocalMoveZ(_zStart + _length, _duration)

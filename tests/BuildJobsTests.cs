@@ -1,4 +1,6 @@
 using System.Linq;
+using Acme.Advertising;
+using Acme.Advertising.Enums;
 using Construct;
 using Construct.Model;
 using Containers.Controllers;
@@ -95,6 +97,28 @@ namespace Tests
 			log += Game.Play("tap " + Tree + "_giftsPanel/_take", "frames 2", "screen");
 			Assert.Equal((2, 0), (Count("Rope"), Game.Get<SaveGameManager>().GetPlayer().Dublon));
 			Assert.Contains("Canvas/HudPanelView", log.Substring(log.LastIndexOf("> screen")));
+			Assert.DoesNotContain("Exception", log);
+		}
+
+		[Fact]
+		public void ChristmasDublonsArePaidOnceWhenTheGiftFindsNoRoom()
+		{
+			var log = StartAndBuild();
+			Game.Get<AddItem>().Fire("ChristmasTree", 1);
+			log += Use("#6", 1);
+			foreach (var (uid, n) in new[] { ("Plank", 2), ("Plastic", 2), ("Rope", 1) })
+				Game.Get<AddItem>().Fire(uid, n);
+			log += Game.Play(Belt, "frames 5", Act, "frames 5", "drag " + Inv + "_belt/UIDragItemCell(Clone)#6 500 500", "drag " + Inv + "_inventory/UIDragItemCell(Clone) 1100 0",
+				"drag " + Inv + "_inventory/UIDragItemCell(Clone)#2 1100 0", "tap " + Tree + "_advertise");
+			var stack = Game.Get<StackContainer>();
+			stack.Put(new ThingType("Hammer"), stack.Storage.Cells.Count(c => c.IsEmpty()));
+			for (var i = 0; i < 2; i++)
+			{
+				PaidAdvertise.Next = AdvertiseResult.Success;
+				log += Game.Play("tap " + Tree + "_dublonsLock", "tap " + Tree + "_giftsPanel/_take", "frames 2", Belt, "frames 5", Act, "frames 5", "screen");
+			}
+			Assert.Contains(Tree + "_gift/_icon sprite=Rope", log.Substring(log.LastIndexOf("> screen")));
+			Assert.Equal(88, Game.Get<SaveGameManager>().GetPlayer().Dublon);
 			Assert.DoesNotContain("Exception", log);
 		}
 

@@ -85,6 +85,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnOpenedBoxTappedAgainSavesItsItemOnce()
+		{
+			Game.Start();
+			Game.Play("frames 30");
+			Die();
+			var box = "tap Canvas/BoxesWindowView/_container/New Game Object/BoxView(Clone)/_button";
+			Game.Play(Close, Next, "frames 30", "tap Canvas/RespawnWindowView/_newGame", "frames 60", box, box, "tap Canvas/BoxesWindowView/_restart", "frames 60");
+			Game.Start(keep: true);
+			Assert.Equal(3, Game.Get<Containers.Controllers.StackContainer>().Count(new Things.Models.ThingType("Plastic")));
+		}
+
+		[Fact]
 		public void TheMapButtonOpensTheMapAndTheSticksPanIt()
 		{
 			Game.Start();

@@ -191,6 +191,8 @@ namespace Survival.GameOver
 
         private void OnClick(int index)
         {
+            if (_playerJson.SavedItems.Contains(_ingredientsList[index])) return;
+
             if (HasInternet)
                 _view.HasInternet();
 

@@ -250,12 +250,12 @@ namespace Survival.GameOver
 
             if (kind == AdvertiseResult.Success)
             {
-                _boxes[_selected].Open();
-                _playerJson.SavedItems.Add(_ingredientsList[_selected]);
+                box.Open();
+                _playerJson.SavedItems.Add(_ingredientsList[_boxes.IndexOf(box)]);
             }
             else
             {
-                _boxes[_selected].Locked();
+                box.Locked();
             }
 
 

@@ -110,7 +110,7 @@ namespace Survival.GameOver
             {
                 var box = _view.Create(_prefab);
                 var random = default(Ingredient);
-                if (inventory != null && inventory.Cells.Count > 1)
+                if (inventory != null && inventory.Cells.Count > 1 && inventory.Cells.Any(cell => cell.U != "Hook"))
                     random = GetRandomItemInInventory(inventory);
                 else
                     random = GetRandomItem(allItems);

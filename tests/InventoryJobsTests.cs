@@ -132,6 +132,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnOpenChestIsRefreshedWithoutAnError()
+		{
+			Game.Start();
+			Game.Play("frames 10");
+			Build("Chest", 0, 1.5f);
+			Game.Play(Marker, "frames 2");
+			Assert.Null(Record.Exception(() => Wait(20)));
+		}
+
+		[Fact]
 		public void DrinkingAndEatingFromTheBeltRaiseThirstAndHungerAndGiveBackTheCup()
 		{
 			Game.Start();

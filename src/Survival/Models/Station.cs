@@ -206,6 +206,11 @@ namespace Survival.Models
 
 		public void Refresh(long timestamp)
 		{
+			if(Manufacture == null)
+			{
+				return;
+			}
+
 			if(_timestamp.Value == 0)
 			{
 				_timestamp.Value = timestamp;

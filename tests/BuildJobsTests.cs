@@ -122,6 +122,13 @@ namespace Tests
 			Assert.DoesNotContain("Exception", log);
 		}
 
+		[Fact]
+		public void AConstructionUidIsUnequalToNull()
+		{
+			var uid = new ConstructionUid("Chest");
+			Assert.True(uid != null && !(null == uid) && !uid.Equals(null) && uid == new ConstructionUid("Chest"));
+		}
+
 		static bool[] Toys(ChristmasTreeView tree) => ((GameObject[])typeof(ChristmasTreeView).GetField("_toys", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tree)).Select(t => t.activeSelf).ToArray();
 
 		[Fact]

@@ -22,12 +22,12 @@ namespace Things.Models
 
         public bool Equals(ConstructionUid other)
         {
-            return _uid == other._uid;
+            return !ReferenceEquals(other, null) && _uid == other._uid;
         }
         
         public bool Is(ConstructionUid other)
         {
-            return _uid == other._uid;
+            return !ReferenceEquals(other, null) && _uid == other._uid;
         }
 
         public bool Is(string other)
@@ -42,7 +42,7 @@ namespace Things.Models
 
         public static bool operator ==(ConstructionUid a, ConstructionUid b)
         {
-            return a.Is(b);
+            return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Is(b);
         }
 
         public static bool operator !=(ConstructionUid a, ConstructionUid b)

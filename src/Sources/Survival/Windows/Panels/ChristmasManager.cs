@@ -240,7 +240,7 @@ namespace Survival.Windows.Panels
                 cell.Reset();
             }
             cell = _instance.StorageOutput.Cells[1];
-            if (!_view.IsVideoButtonEnable(1) && _container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
+            if (!_view.IsVideoButtonEnable(1) && cell.Thing != null && _container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
             {
                 _container.Put(cell.Thing.Uid, cell.Quantity);
                 cell.Reset();

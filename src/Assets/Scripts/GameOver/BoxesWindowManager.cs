@@ -110,7 +110,7 @@ namespace Survival.GameOver
             {
                 var box = _view.Create(_prefab);
                 var random = default(Ingredient);
-                if (inventory != null && inventory.Cells.Count > 1)
+                if (inventory != null && inventory.Cells.Count > 1 && inventory.Cells.Any(cell => cell.U != "Hook"))
                     random = GetRandomItemInInventory(inventory);
                 else
                     random = GetRandomItem(allItems);
@@ -191,6 +191,8 @@ namespace Survival.GameOver
 
         private void OnClick(int index)
         {
+            if (_playerJson.SavedItems.Contains(_ingredientsList[index])) return;
+
             if (HasInternet)
                 _view.HasInternet();
 
@@ -248,12 +250,12 @@ namespace Survival.GameOver
 
             if (kind == AdvertiseResult.Success)
             {
-                _boxes[_selected].Open();
-                _playerJson.SavedItems.Add(_ingredientsList[_selected]);
+                box.Open();
+                _playerJson.SavedItems.Add(_ingredientsList[_boxes.IndexOf(box)]);
             }
             else
             {
-                _boxes[_selected].Locked();
+                box.Locked();
             }
 
 

@@ -240,15 +240,18 @@ namespace Survival.Windows.Panels
                 cell.Reset();
             }
             cell = _instance.StorageOutput.Cells[1];
-            if (!_view.IsVideoButtonEnable(1) && _container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
+            if (!_view.IsVideoButtonEnable(1) && cell.Thing != null && _container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
             {
                 _container.Put(cell.Thing.Uid, cell.Quantity);
                 cell.Reset();
             }
 
             if (!_view.IsVideoButtonEnable(0))
+            {
                 _save.GetPlayer().Dublon +=
                     (int)_instance.Data.First(x => x.Key == "Dublons").Value;
+                _instance.Data.First(x => x.Key == "Dublons").Value = 0;
+            }
 
             for (var i = 0; i < 2; i++)
             {

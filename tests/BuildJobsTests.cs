@@ -121,6 +121,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ALadderHoldsUpAFloorTwoCellsAwayOnEitherSide()
+		{
+			Game.Start();
+			var (builder, list) = (Game.Get<Builder>(), Game.Get<Constructions>());
+			var floor = list.Find("WoodenFoundation");
+			var ladder = builder.Create(list.Find("Ladder"), Air.Center, Vector3.zero, Vector3.zero, Quaternion.identity).Section;
+			foreach (var x in new[] { ladder.X + 4, ladder.X - 4 })
+				Assert.True(builder.HasSupport(floor.GetSection(new Location(x, ladder.Y, ladder.Z + 2)), floor.SectionType));
+		}
+
+		[Fact]
 		public void AxeBreaksAStationWithItsMarkerForHalfItsRecipeRoundedUp()
 		{
 			var log = StartAndBuild();

@@ -112,11 +112,11 @@ namespace Construct.Model
             {
                 for (var j = 0; j < 5; j++)
                 {
-                    childs[index++] = GroundChild(x, y, z);
                     if (j > 0)
                     {
                         x += 2;
                     }
+                    childs[index++] = GroundChild(x, y, z);
                 }
 
                 y += 2;
@@ -138,11 +138,11 @@ namespace Construct.Model
             {
                 for (var j = 0; j < 5; j++)
                 {
-                    childs[index++] = CenterChild(x, y, z);
                     if (j > 0)
                     {
                         x += 2;
                     }
+                    childs[index++] = CenterChild(x, y, z);
                 }
 
                 y += 2;

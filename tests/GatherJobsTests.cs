@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Construct.Model;
@@ -7,6 +8,7 @@ using Containers.Controllers;
 using Statistics;
 using Survival.Components;
 using Survival.Controllers;
+using Survival.Models;
 using Survival.Signals;
 using Things.Models;
 using UnityEngine;
@@ -86,6 +88,33 @@ namespace Tests
 			var log = Game.Play("tap " + Hud + "_craftingButton", "frames 54000", "tap Canvas/UICraftingView/_close", "frames 1");
 			Assert.NotNull(GameObject.Find("Crate(Clone)"));
 			Assert.DoesNotContain("Exception", log);
+		}
+
+		[Fact]
+		public void FourAxeHitsFellThePalmForItsItemsAndItGrowsBackHalfAnHourLater()
+		{
+			Game.Start();
+			Game.Play("frames 30");
+			Game.Get<AddItem>().Fire("Axe", 1);
+			var log = Game.Play("tap Canvas/HudPanelView/UIHudBeltPanel/_belt/UIItemCell(Clone)#6", "frames 40", "stick Yaw -1", "frames 10", "stick Yaw 0",
+				"stick Straight 1", "frames 33", "stick Straight 0", "frames 2", "tap " + Action, "frames 40", "tap " + Action, "frames 40", "tap " + Action, "frames 40", "tap " + Action, "frames 40");
+			Assert.Null(GameObject.Find("Palm(Clone)"));
+			Assert.InRange(Count("PalmLeaf"), 2, 3);
+			log += Game.Play("tap " + Hud + "_craftingButton", "frames 54000", "tap Canvas/UICraftingView/_close", "frames 1");
+			Assert.NotNull(GameObject.Find("Palm(Clone)"));
+			Assert.DoesNotContain("Exception", log);
+		}
+
+		[Fact]
+		public void ABarrelDrawsOnlyFromItemsItHasNotGivenAndStopsWhenNoneCanBeDrawn()
+		{
+			Game.Start();
+			var barrel = (PickableContainer)Game.Get<ContainerGenerator>().Get("Barrel");
+			barrel.Items.ForEach(i => i.Chance = i.Name == "Potato" ? 1 : 0);
+			barrel.Min = 2;
+			var draw = Task.Run(() => barrel.GetEntries().ToList());
+			Assert.True(draw.Wait(5000));
+			Assert.Equal("Potato", draw.Result[0].Uid);
 		}
 
 		[Fact]

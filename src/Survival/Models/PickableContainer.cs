@@ -55,7 +55,7 @@ namespace Survival.Models
 
 			if(items.Count > 0)
 			{
-				while (attempts > 0 && items.Count > 0)
+				while (attempts > 0 && items.Count > 0 && amounts > 0)
 				{
 					var next = UnityEngine.Random.Range(0, amounts);
 					var sum = 0f;
@@ -65,6 +65,7 @@ namespace Survival.Models
 						if (next >= sum && next < sum + items[i].Chance)
 						{
 							result[count] = items[i];
+							amounts -= items[i].Chance;
 							items.RemoveAt(i);
 							attempts--;
 							count++;

@@ -135,13 +135,17 @@ namespace Survival.Activities
                                     _addExpirience.Fire(expAmount);
                                 }
                             }
+                            else
+                            {
+                                return;
+                            }
                         }
                         else
                         {
                             _addSpecialItem.Fire(_current.Uid);
                         }
                         
-                        UnityEngine.Object.Destroy(_current.gameObject);
+                        _current.Destroy();
                     });
                 }
             }

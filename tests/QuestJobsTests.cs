@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Containers.Controllers;
 using Quests;
@@ -74,6 +76,29 @@ namespace Tests
 			Assert.Equal(ropes + 1, inventory.Count(new ThingType("Rope")));
 			Assert.Equal(20, Game.Get<PlayerManager>().GetPlayerJson().CurrentExpirience);
 			Assert.Equal("Tutorial04", quests.Started.Single().Uid);
+		}
+
+		[Fact]
+		public void AFinishedQuestIsNotFinishedAgainByALaterChangeAndATutorialStepKeepsItsConditionsNumber()
+		{
+			Game.Start();
+			Game.Play("frames 1");
+			var signals = Game.Get<QuestSignals>();
+			var inventory = Game.Get<StackContainer>();
+			signals.Awake.Fire("Tutorial04");
+			Game.Get<AddItem>().Fire("Plank", 4 - inventory.Count(new ThingType("Plank")));
+			var changes = 0;
+			signals.Change.Listen(uid => changes += uid == "Tutorial04" ? 1 : 0);
+			Game.Get<AddItem>().Fire("Plank", 1);
+			Assert.Equal(0, changes);
+
+			Game.Get<QuestsDatabase>().Get("Tutorial06").Conditions.Insert(0, new Condition { Key = "craft.item.Axe", Value = 1 });
+			signals.Awake.Fire("Tutorial06");
+			var (standard, log) = (Console.Out, new StringWriter());
+			Console.SetOut(log);
+			Game.Get<StatisticsInc>().Fire("craft.item.Rope");
+			Console.SetOut(standard);
+			Assert.Contains("tutorial.step=06.01", log.ToString());
 		}
 
 		[Fact]

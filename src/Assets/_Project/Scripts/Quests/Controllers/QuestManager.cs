@@ -124,7 +124,7 @@ namespace Quests
             var completes = new List<string>();
             foreach (var instance in _quests)
             {
-                if (!IsComplete(instance))
+                if (instance.State == QuestState.Finished || !IsComplete(instance))
                 {
                     continue;
                 }
@@ -153,9 +153,10 @@ namespace Quests
 
             var isSuccess = true;
             var isSetBaseStep = false;
-            var tutorialStep = 0;
+            var tutorialStep = -1;
             foreach (var condition in quest.Conditions)
             {
+                tutorialStep++;
                 var isComplite = false;
                 var currentCondition = instance.Conditions.SingleOrDefault(f => f.Key == condition.Key);
                 if (currentCondition == null)
@@ -218,7 +219,6 @@ namespace Quests
                 };
                 _analitics.Event("quest.tutorial.step", data);
                 currentCondition.IsAnalized = true;
-                tutorialStep++;
             }
 
             return isSuccess || isSetBaseStep;

@@ -125,6 +125,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AKeyWithOnlyGlobalStatisticsGivesTheGlobalEntryAsItIs()
+		{
+			Game.Start();
+			Game.Play("frames 1");
+			var statistics = Game.Get<StatisticsManager>();
+			Game.Get<StatisticsAdd>().Fire("hook.dropDistance", 4);
+			statistics.SaveGlobal();
+			statistics.ClearLocal();
+			var entry = statistics.GetEntry("hook.dropDistance");
+			Assert.Equal((4d, 1, 4d), (entry.Total, entry.Count, entry.Average));
+		}
+
+		[Fact]
 		public void ASecondDeathAfterADublonRespawnShowsTheResourcesOnce()
 		{
 			Game.Start();

@@ -120,7 +120,7 @@ namespace Statistics
 
         public StatisticEntry GetEntry(string key)
         {
-            var local = GetLocalEntry(key);
+            var local = _localEntries.ContainsKey(key) || _local.ContainsKey(key) ? GetLocalEntry(key) : null;
             var global = GetGlobalEntry(key);
             if (local != null && global != null)
             {

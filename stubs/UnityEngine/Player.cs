@@ -301,6 +301,11 @@ namespace UnityEngine
 			Data[key] = value;
 			Save();
 		}
+		public static void DeleteAll()
+		{
+			Data.Clear();
+			Save();
+		}
 		public static void Save()
 		{
 			Directory.CreateDirectory(Player.SaveFolder);

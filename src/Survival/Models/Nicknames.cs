@@ -17,7 +17,7 @@ namespace Survival.Models
 			}
 			while (_returned.Contains(random) && _returned.Count < _list.Length);
 
-			if (_returned.Count > _list.Length)
+			if (_returned.Count >= _list.Length)
 			{
 				_returned.Clear();
 			}

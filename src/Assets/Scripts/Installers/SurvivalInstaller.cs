@@ -262,6 +262,6 @@ namespace Installers
 
 		[ContextMenu("Clear")]
 		private void ClearPrefs() =>
-			PlayerPrefs.Save();
+			PlayerPrefs.DeleteAll();
 	}
 }

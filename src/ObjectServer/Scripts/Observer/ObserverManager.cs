@@ -51,7 +51,7 @@ namespace Observer
             {
                 foreach (var observable in objects)
                 {
-                    _typesObservable[typeof(T)].Add(observable.Uid, observable);
+                    RegisterObservable(observable);
                 }
             }
             else
@@ -59,7 +59,11 @@ namespace Observer
                 var newValue = new Dictionary<string, object>();
                 foreach (var observable in objects)
                 {
-                    newValue.Add(observable.Uid, observable);
+                    if (observable.DisposeInNewScene)
+                    {
+                        _unLoadLevel.Listen(() => Remove<T>(observable.Uid));
+                    }
+                    newValue[observable.Uid] = observable;
                 }
 
                 _typesObservable.Add(typeof(T), newValue);

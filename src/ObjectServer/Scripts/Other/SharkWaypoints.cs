@@ -49,7 +49,7 @@ namespace Other
                 Gizmos.DrawSphere(_points[i] + transform.position, 0.25f);
                 Gizmos.color = Color.green;
                 var target = (i == _points.Length - 1) ? _points[0] : _points[i + 1];
-                Gizmos.DrawLine(_points[i], target);
+                Gizmos.DrawLine(_points[i] + transform.position, target + transform.position);
             }
         }
     }

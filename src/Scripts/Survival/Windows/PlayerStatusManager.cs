@@ -32,8 +32,12 @@ namespace Survival.Windows {
 			_settings = settings;
 			_unLoadLevel = unLoadLevel;
 			_damage.Listen(OnDamage);
-			_onPause.Listen(b => _isPause = b);
+			_onPause.Listen(OnPause);
 			Init();
+		}
+
+		private void OnPause(bool isPause) {
+			_isPause = isPause;
 		}
 
 		private void OnDamage(string kind, int amount) {
@@ -57,6 +61,8 @@ namespace Survival.Windows {
 			_status.Hunger.Unlisten();
 			_status.Thirst.Unlisten();
 			_consume.Unlisten(OnConsume);
+			_damage.Unlisten(OnDamage);
+			_onPause.Unlisten(OnPause);
 			_unLoadLevel.Unlisten(Dispose);
 		}
 

@@ -217,7 +217,7 @@ namespace Survival.Controllers
                     return pos;
                 }
             }
-            return UnityEngine.Random.Range(-0.5f, 0.5f);
+            return UnityEngine.Random.Range(-0.1f, 0.1f);
         }
 
         [Serializable]

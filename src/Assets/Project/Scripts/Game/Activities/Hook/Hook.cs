@@ -178,6 +178,7 @@ namespace Survival.Activities
             if (_isSwim)
             {
                 _state = State.None;
+                _use = false;
                 _hook.Take();
                 _hook.HookDefaulState();
                 DisableHook();

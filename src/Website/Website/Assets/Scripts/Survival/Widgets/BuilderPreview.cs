@@ -62,7 +62,7 @@ namespace Survival.Widgets
 
                 _mesh.transform.SetParent(_transform, false);
                 _mesh.transform.localPosition = default;
-                _mesh.transform.rotation = default;
+                _mesh.transform.rotation = Quaternion.identity;
                 
                 _renderer = GetComponentsInChildren<MeshRenderer>();
             }

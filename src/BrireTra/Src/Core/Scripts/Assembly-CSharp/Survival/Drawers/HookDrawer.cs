@@ -98,7 +98,7 @@ namespace Survival.Drawers {
                 _previous = transform.position;
                 transform.position = _position;
                 _velocity.y -= _gravity * Time.deltaTime;
-                transform.rotation = Quaternion.LookRotation(change);
+                if (mag > 0) transform.rotation = Quaternion.LookRotation(change);
                 
             } else {
                 var pickable = Physics.OverlapSphere(transform.position, 1f, _mask);

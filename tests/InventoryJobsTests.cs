@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
+using Acme.Analytics;
 using Construct.Model;
+using Manufactures;
 using Containers.Controllers;
 using Survival.Controllers;
 using Survival.Models;
@@ -7,6 +10,7 @@ using Survival.Signals;
 using Things.Models;
 using UnityEngine;
 using Xunit;
+using Slot = Containers.Models.Cell;
 
 namespace Tests
 {
@@ -144,6 +148,38 @@ namespace Tests
 			Assert.Contains(Belt + "#4/_amount text=\"1\"", screen);
 			Assert.Contains(Belt + "#6/_icon sprite=CupEmpty", screen);
 			Assert.DoesNotContain("Exception", screen);
+		}
+
+		[Fact]
+		public void StationsMakeOnlyTheWholeStepsTheirOutputStacksHold()
+		{
+			Item Of(string uid) => new Item { Uid = new ThingType(uid), StackSize = 10 };
+			StationRecipe Recipe(params string[] results) => new StationRecipe { Duration = 10, Consume = new[] { new Ingredient { Thing = new ThingType("Plank"), Amount = 1, Item = Of("Plank") } },
+				Result = results.Select(r => new Ingredient { Thing = new ThingType(r), Amount = 4, Item = Of(r) }).ToArray() };
+			Slot[] Slots(int n) => Enumerable.Range(0, n).Select(i => new Slot()).ToArray();
+			var input = Slots(1);
+			input[0].Set(Of("Plank"), 10);
+			var stations = new IManufacture[] { new Manufacture("Grill", new AnalyticsManager(), (uid, n) => { }) { Input = input }, new Fabric("Garden", new AnalyticsManager()), new Collector("Collector", new AnalyticsManager()) };
+			foreach (var station in stations)
+			{
+				(station.Recipe, station.Output, station.Progress) = (Recipe("Rope"), Slots(1), new LongEntry());
+				station.Execute(1000);
+			}
+			Assert.Equal(new[] { 8, 8, 8 }, stations.Select(s => s.Output[0].Quantity));
+			Assert.Equal(8, input[0].Quantity);
+			var two = new Fabric("Garden", new AnalyticsManager()) { Recipe = Recipe("Rope", "Potato"), Output = Slots(1), Progress = new LongEntry() };
+			two.Execute(1000);
+			Assert.True(two.Output[0].IsEmpty());
+		}
+
+		[Fact]
+		public void HeatReportsOnlyTheEnergyItHeld()
+		{
+			var fuel = new Slot();
+			fuel.Set(new Item { Uid = new ThingType("Plank"), Calorific = 10 }, 2);
+			var heat = new Heat { Input = fuel, Callories = new LongEntry { Value = 5 }, CalloriesOld = new LongEntry() };
+			Assert.Equal(25, heat.Consume(100));
+			Assert.Equal(0, heat.Amount);
 		}
 	}
 }

@@ -77,8 +77,9 @@ namespace Manufactures
                 if (value >= target) //Done all steps
                 {
                     Produce(target);
+                    var result = target * Recipe.Duration - (int) Progress.Value;
                     Progress.Value = 0;
-                    return target * Recipe.Duration - (int) Progress.Value;
+                    return result;
                 }
 
                 if (value > 0) // Done steps <= target
@@ -111,6 +112,7 @@ namespace Manufactures
         {
             var consumeCount = new int[Recipe.Consume.Length];
             var resultCount = new List<int>();
+            var empty = Output.Count(f => f.IsEmpty());
             for (var i = 0; i < Recipe.Consume.Length; i++) //consume
             {
                 var ingredient = Recipe.Consume[i];
@@ -124,13 +126,13 @@ namespace Manufactures
             {
                 var ingredient = Recipe.Result[i];
                 var cell = GetOutputOrEmpty(ingredient.Thing.Uid);
-                if (cell == null) return -1;
+                if (cell == null || cell.IsEmpty() && --empty < 0) return -1;
                 var newAmount = cell.Quantity + ingredient.Amount;
                 if (newAmount > ingredient.Item.StackSize) return -1;
                 var fitSpace = ingredient.Item.StackSize - cell.Quantity;
                 foreach (var steps in consumeCount)
                 {
-                    var value = Mathf.Min(ingredient.Amount * steps, fitSpace);
+                    var value = Mathf.Min(steps, fitSpace / ingredient.Amount);
                     resultCount.Add(value);
                 }
             }

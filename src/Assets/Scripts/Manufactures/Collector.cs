@@ -68,8 +68,8 @@ namespace Manufactures
                 if (step >= steps)
                 {
                     Produce(steps);
-                    Progress.Value = 0L;
                     int result = ((steps * Recipe.Duration) - (int)Progress.Value);
+                    Progress.Value = 0L;
                     return result;
                 }
                 else if (step > 0)
@@ -95,6 +95,7 @@ namespace Manufactures
         private int CalculateSteps()
         {
             int[] test = new int[Recipe.Result.Length];
+            var empty = Output.Count(f => f.IsEmpty());
             for (int i = 0; i < Recipe.Result.Length; i++)
             {
                 var ingr = Recipe.Result[i];
@@ -112,7 +113,11 @@ namespace Manufactures
                 }
 
                 var freeSpace = ingr.Item.StackSize - cell.Quantity;
-                int res = Mathf.Min(ingr.Amount, freeSpace);
+                int res = freeSpace / ingr.Amount;
+                if (cell.IsEmpty() && --empty < 0)
+                {
+                    res = 1;
+                }
 
                 test[i] = res;
             }
@@ -144,7 +149,7 @@ namespace Manufactures
                 var rr = _random.Next(0, Recipe.Result.Length);
                 var ingr = Recipe.Result[rr];
                 Cell cell = GetOutputOrEmpty(ingr.Thing.Uid);
-                var num = count * ingr.Amount;
+                var num = ingr.Amount;
 
                 if (cell.IsEmpty())
                 {

@@ -50,8 +50,8 @@ namespace Manufactures
                 if (step >= steps)
                 {
                     Produce(steps);
-                    Progress.Value = 0L;
                     int result = ((steps * Recipe.Duration) - (int)Progress.Value);
+                    Progress.Value = 0L;
                     return result;
                 }
                 else if (step > 0)
@@ -78,11 +78,12 @@ namespace Manufactures
         private int CalculateSteps()
         {
             int[] test = new int[Recipe.Result.Length];
+            var empty = Output.Count(f => f.IsEmpty());
             for (int i = 0; i < Recipe.Result.Length; i++)
             {
                 var ingr = Recipe.Result[i];
                 Cell cell = GetOutputOrEmpty(ingr.Thing.Uid);
-                if (cell == null)
+                if (cell == null || cell.IsEmpty() && --empty < 0)
                 {
                     return -1;
                 }
@@ -95,7 +96,7 @@ namespace Manufactures
                 }
 
                 var freeSpace = ingr.Item.StackSize - cell.Quantity;
-                int res = Mathf.Min(ingr.Amount, freeSpace);
+                int res = freeSpace / ingr.Amount;
 
                 test[i] = res;
             }

@@ -96,7 +96,7 @@ namespace Manufactures
 
             Input.Reset();
             Callories.Value = 0;
-            return delta;
+            return calories;
         }
     }
 }

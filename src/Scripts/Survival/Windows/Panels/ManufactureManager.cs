@@ -152,7 +152,7 @@ namespace Survival.Windows.Panels
                 {
                 return false;
                 }
-                if (storage.Storage.Uid == _instance.StorageInput.Uid)
+                if (storage != null && storage.Storage.Uid == _instance.StorageInput.Uid)
                 {
                     if (cell != null && cell.Thing != null)
                     {
@@ -220,7 +220,7 @@ namespace Survival.Windows.Panels
             {
                 if (cell.Thing == null)
                 {
-                    return;
+                    continue;
                 }
                 if (!_container.IsEnoughSpace(cell.Thing.Uid,cell.Quantity))
                 {
@@ -320,6 +320,10 @@ namespace Survival.Windows.Panels
         }
 
         private void OnComplete(AdvertiseResult advertiseResult) {
+            if (advertiseResult != AdvertiseResult.Completed)
+            {
+                return;
+            }
             _boostTime += 30;
             _analytics.Event("station.boost", new System.Collections.Generic.Dictionary<string, object>{{"name",_instance.Name}});
         }

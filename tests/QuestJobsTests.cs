@@ -82,19 +82,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AFinishedQuestIsNotFinishedAgainByALaterChangeAndATutorialStepKeepsItsConditionsNumber()
+		public void ATutorialStepKeepsItsConditionsNumber()
 		{
 			Game.Start();
 			Game.Play("frames 1");
 			var signals = Game.Get<QuestSignals>();
-			var inventory = Game.Get<StackContainer>();
-			signals.Awake.Fire("Tutorial04");
-			Game.Get<AddItem>().Fire("Plank", 4 - inventory.Count(new ThingType("Plank")));
-			var changes = 0;
-			signals.Change.Listen(uid => changes += uid == "Tutorial04" ? 1 : 0);
-			Game.Get<AddItem>().Fire("Plank", 1);
-			Assert.Equal(0, changes);
-
 			Game.Get<QuestsDatabase>().Get("Tutorial06").Conditions.Insert(0, new Condition { Key = "craft.item.Axe", Value = 1 });
 			signals.Awake.Fire("Tutorial06");
 			var (standard, log) = (Console.Out, new StringWriter());

@@ -73,10 +73,10 @@ namespace Survival.Views.Panels
         {
             var container = GetConteiner("Input");
 
-            for (int i = 0, aCellsLength = container.Cells.Length; i < aCellsLength; i++)
+            for (int i = 0, count = container.Cells.Length; i < count; i++)
             {
                 var cell = container.Cells[i];
-                var inter = container.Interactable[i];
+                var interactable = container.Interactable[i];
 
                 if (reciept != null && i < reciept.Consume.Length)
                 {
@@ -89,7 +89,7 @@ namespace Survival.Views.Panels
 
                     Debug.Log("[Station] Set background");
                     cell.SetBackground(ingredient.Item.Icon, ingredient.Amount.ToString());
-                    inter.SetComponentUid("Input" + ingredient.Thing.Uid);
+                    interactable.SetComponentUid("Input" + ingredient.Thing.Uid);
                 }
                 else
                 {
@@ -167,19 +167,18 @@ namespace Survival.Views.Panels
 
             for (var index = 0; index < size; index++)
             {
-                var i = index;
                 var cell = Object.Instantiate(container.CellPrefab, container.CellsGrid.transform);
                 var ui = cell.GetComponent<UIDragItemCell>();
 
-                var inter = cell.gameObject.AddComponent<InteractableComponentStationInput>();
+                var interactable = cell.gameObject.AddComponent<InteractableComponentStationInput>();
 
-                _di.Inject(inter);
+                _di.Inject(interactable);
 
-                inter.SetComponentUid(index.ToString());
-                ui.Listen(i, onClick, onDrag, _dragItem, storage);
+                interactable.SetComponentUid(index.ToString());
+                ui.Listen(index, onClick, onDrag, _dragItem, storage);
                 container.Cells[index] = ui;
 
-                container.Interactable[index] = inter;
+                container.Interactable[index] = interactable;
             }
 
             _updateInterfaceTree.Fire();

@@ -103,28 +103,28 @@ namespace Survival.Views.UIPanels
             }
 
             int index = 0;
-            foreach (var recipiesItem in _recipies)
+            foreach (var recipe in _recipies)
             {
                 var uiRecipe = _stationRecipies[index];
                 if (uiRecipe == null)
                 {
-                    var item = recipiesItem.Result[0];
-                    var prefab = _container.InstantiatePrefab(_recieptIcon, _gridReciepts.transform);
-                    uiRecipe = prefab.GetComponent<UIRecipieCell>();
-                    uiRecipe.Set(recipiesItem, recipiesItem.CanCreate(_backpackStorage.Cells));
+                    var item = recipe.Result[0];
+                    var instance = _container.InstantiatePrefab(_recieptIcon, _gridReciepts.transform);
+                    uiRecipe = instance.GetComponent<UIRecipieCell>();
+                    uiRecipe.Set(recipe, recipe.CanCreate(_backpackStorage.Cells));
                     uiRecipe.InteractableComponent.SetComponentUid("Recipe"+item.Thing.Uid);
                     
-                    var index1 = index;
-                    uiRecipe.Listen(() => _onRecieptSelect.Invoke(index1));
+                    var recipeIndex = index;
+                    uiRecipe.Listen(() => _onRecieptSelect.Invoke(recipeIndex));
                 }
                 else
                 {
-                    var item = recipiesItem.Result[0];
-                    uiRecipe.Set(recipiesItem, recipiesItem.CanCreate(_backpackStorage.Cells));
+                    var item = recipe.Result[0];
+                    uiRecipe.Set(recipe, recipe.CanCreate(_backpackStorage.Cells));
                     uiRecipe.InteractableComponent.SetComponentUid("Recipe"+item.Thing.Uid);
                     
-                    var index1 = index;
-                    uiRecipe.Listen(() => _onRecieptSelect.Invoke(index1));
+                    var recipeIndex = index;
+                    uiRecipe.Listen(() => _onRecieptSelect.Invoke(recipeIndex));
                     uiRecipe.gameObject.SetActive(true);
                 }
 

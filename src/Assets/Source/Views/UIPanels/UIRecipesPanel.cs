@@ -65,10 +65,10 @@ namespace Survival.Views.UIPanels
         var counter = index;
         if (_recipes.Count <= counter)
         {
-          var instantiate = _container.InstantiatePrefab(_recipePrefab).GetComponent<UIRecipeSlot>();
-          instantiate.transform.SetParent(_recipesContainer, false);
-          instantiate.Deselect();
-          _recipes.Add(instantiate);
+          var slot = _container.InstantiatePrefab(_recipePrefab).GetComponent<UIRecipeSlot>();
+          slot.transform.SetParent(_recipesContainer, false);
+          slot.Deselect();
+          _recipes.Add(slot);
         }
         
         _recipes[counter].GetComponent<InteractableComponent>().SetComponentUid(recipe.Uid);

@@ -82,8 +82,8 @@ namespace Survival.Views
 
                     if (freeElement != null)
                     {
-                        var deq = _list[0];
-                        freeElement.Show(_startPoint.position, deq.Icon, string.Format(_lable, deq.Count, deq.Message),
+                        var next = _list[0];
+                        freeElement.Show(_startPoint.position, next.Icon, string.Format(_lable, next.Count, next.Message),
                             OnHide);
                         freeElement.Move(point.transform.position);
                         _list.RemoveAt(0);
@@ -108,13 +108,13 @@ namespace Survival.Views
                 
                 if (index == _pointsList.Count) return;
                 
-                var element = _pointsList[index];
+                var nextPoint = _pointsList[index];
 
-                if (element.Element == null) continue;
+                if (nextPoint.Element == null) continue;
                 
-                point.Element = element.Element;
+                point.Element = nextPoint.Element;
                 point.Element.Move(point.transform.position);
-                element.Element = null;
+                nextPoint.Element = null;
             }
         }
 

@@ -29,8 +29,8 @@ namespace Survival.Views.Panels
       {
         var interactable = cell.gameObject.AddComponent<InteractableComponentBelt>();
 
-        var s_cell = _beltStorage.Cells[counter];
-        interactable.SetComponentUid(s_cell.Thing != null ? s_cell.Thing.Uid.Uid : counter.ToString());
+        var storageCell = _beltStorage.Cells[counter];
+        interactable.SetComponentUid(storageCell.Thing != null ? storageCell.Thing.Uid.Uid : counter.ToString());
 
         interactable.Listen(OnSelect);
         _di.Inject(interactable);
@@ -39,9 +39,9 @@ namespace Survival.Views.Panels
       }
     }
 
-    private void OnSelect(string obj)
+    private void OnSelect(string componentUid)
     {
-      var interactable = _interactableList.FirstOrDefault(f => f.ComponentUid == obj);
+      var interactable = _interactableList.FirstOrDefault(f => f.ComponentUid == componentUid);
       var cell = _beltStorage.Cells.FirstOrDefault(f=>f.Selected);
 
       if(cell == null)
@@ -87,8 +87,8 @@ namespace Survival.Views.Panels
       var counter = 0;
       foreach (var interactable in _interactableList)
       {
-        var s_cell = _beltStorage.Cells[counter];
-        interactable.SetComponentUid(s_cell.Thing != null ? s_cell.Thing.Uid.Uid : counter.ToString());
+        var storageCell = _beltStorage.Cells[counter];
+        interactable.SetComponentUid(storageCell.Thing != null ? storageCell.Thing.Uid.Uid : counter.ToString());
          
         counter++;
       }

@@ -58,9 +58,9 @@ namespace Survival.Views.Panels {
                 var interactable = cell.gameObject.AddComponent<InteractableComponentInventory>();
                 var cellInv = _inventoryStorage.Cells[i];
                 interactable.Set(cellInv.Thing != null ? cellInv.Thing.Uid.Uid : i.ToString(), _belt._cells[1].transform);
-                cell.ListenEndDrag(interactable.OnStart, obj =>
+                cell.ListenEndDrag(interactable.OnStart, target =>
                 {
-                    if (_belt._cells.Any(f => f.gameObject == obj))
+                    if (_belt._cells.Any(f => f.gameObject == target))
                     {
                         interactable.OnClick();
                         interactable.Deselect();

@@ -71,9 +71,9 @@ namespace Survival.Views.UIView
                 _stepDone.Fire("Look");
         }
 
-        private void OnLookDone(string obj)
+        private void OnLookDone(string step)
         {
-            if (obj == "Look" && _listenStep)
+            if (step == "Look" && _listenStep)
             {
                 _stepDone.Unlisten(OnLookDone);
                 _listenStep = false;
@@ -154,9 +154,9 @@ namespace Survival.Views.UIView
             }
         }
 
-        public void OnScreenStateChange(ScreenState obj)
+        public void OnScreenStateChange(ScreenState state)
         {
-            _opened = obj;
+            _opened = state;
 
             if (_opened != ScreenState.Hud)
             {

@@ -55,8 +55,8 @@ namespace Survival.Views.UIPanels
         StopCoroutine(_routine);
       _routine = null;
 
-      foreach (var obj in _objects)
-        obj.gameObject.SetActive(false);
+      foreach (var label in _objects)
+        label.gameObject.SetActive(false);
 
     }
   }

@@ -83,8 +83,7 @@ namespace Survival.Widgets
         {
             for (var i = 0; i < _cells.Count; i++)
             {
-                var id = i;
-                _cells[id].Listen(id, onClick, onDrag, dragItem, _storage);
+                _cells[i].Listen(i, onClick, onDrag, dragItem, _storage);
             }
         }
 

@@ -17,10 +17,10 @@ namespace Survival.Widgets.UI.Controll
 
         public Action OnTouch;
 
-        public void Listen(Action<float> X, Action<float> Y)
+        public void Listen(Action<float> x, Action<float> y)
         {
-            _axisX = X;
-            _axisY = Y;
+            _axisX = x;
+            _axisY = y;
         }
 
         public void Unlisten()

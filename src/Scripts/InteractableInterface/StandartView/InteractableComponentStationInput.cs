@@ -35,9 +35,9 @@ namespace InteractableInterface.StandartView
 				return;
 			}
 			UIDragItemCell cell = componentTransform.GetComponent<UIDragItemCell>();
-			cell.ListenEndDrag(null, delegate(GameObject o)
+			cell.ListenEndDrag(null, delegate(GameObject target)
 			{
-				if (base.gameObject == o)
+				if (base.gameObject == target)
 				{
 					OnClick();
 				}

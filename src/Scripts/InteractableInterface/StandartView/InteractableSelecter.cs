@@ -6,7 +6,7 @@ namespace InteractableInterface.StandartView
 	{
 		private void Start()
 		{
-			_centerVect = new Vector3((float)Screen.width / 2f, (float)Screen.height / 2f, 0f);
+			_centerVect = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 			_center = _centerVect.x;
 		}
 		public void Select(Transform objectTransform)

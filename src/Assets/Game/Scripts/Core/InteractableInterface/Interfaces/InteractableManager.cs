@@ -101,12 +101,12 @@ namespace InteractableInterface
             _selectSteps = null;
         }
         
-        private void SetSelectSteps(List<SelectSteps> obj)
+        private void SetSelectSteps(List<SelectSteps> steps)
         {
-            if (obj != null && obj.Count > 0)
+            if (steps != null && steps.Count > 0)
             {
-                _selectSteps = obj;
-                RegisterStep(obj[0]);                
+                _selectSteps = steps;
+                RegisterStep(steps[0]);                
             }
             else
             {
@@ -482,11 +482,11 @@ namespace InteractableInterface
 
         public bool GetSelectedWindow(ref WindowData window)
         {
-            var w = window.GetSelectedWindow();
+            var selected = window.GetSelectedWindow();
 
-            if (w != null)
+            if (selected != null)
             {
-                window = w;
+                window = selected;
                 return true;
             }
 

@@ -23,9 +23,9 @@ namespace Markers
         private Transform _player;
         private Vector3 _lookDirection;
         private Vector3 _uiDirection;
-        private Vector3 _vector3;
-        private Vector3 _vector3Max;
-        private Vector3 _vector3Min;
+        private Vector3 _screenPosition;
+        private Vector3 _positionMax;
+        private Vector3 _positionMin;
         private float _vectorLenght;
         private float _circleRad;
         private float _dot;
@@ -42,12 +42,12 @@ namespace Markers
             _player = _cam.transform;
 
             var half = _marker.Size / 2f;
-            _vector3Max = _uiPointer.UiPosition + new Vector3(_uiPointer.UiPosition.x - half,
+            _positionMax = _uiPointer.UiPosition + new Vector3(_uiPointer.UiPosition.x - half,
                               _uiPointer.UiPosition.y - half);
-            _vector3Min = _uiPointer.UiPosition - new Vector3(_uiPointer.UiPosition.x - half,
+            _positionMin = _uiPointer.UiPosition - new Vector3(_uiPointer.UiPosition.x - half,
                               _uiPointer.UiPosition.y - half);
 
-            _circleRad = (_vector3Max - _uiPointer.UiPosition).sqrMagnitude;
+            _circleRad = (_positionMax - _uiPointer.UiPosition).sqrMagnitude;
             if (_updateTree)
             {
                 UpdateTree();
@@ -73,13 +73,13 @@ namespace Markers
 
         public void OnCreate(Marker marker)
         {
-            var ui = Instantiate(_marker, transform, false);
-            var uiComponent = ui.transform.GetComponent<InteractableComponentMarker>();
-            uiComponent.SetComponentUid(marker);
-            ui.SetIcon(marker.Icon);
+            var panel = Instantiate(_marker, transform, false);
+            var interactable = panel.transform.GetComponent<InteractableComponentMarker>();
+            interactable.SetComponentUid(marker);
+            panel.SetIcon(marker.Icon);
             if (marker.OnClick != null)
-                ui.GetComponent<UISimpleButton>().Listen(marker.OnClick);
-            _objects.Add(marker.Uid, ui);
+                panel.GetComponent<UISimpleButton>().Listen(marker.OnClick);
+            _objects.Add(marker.Uid, panel);
             _markers.Add(marker);
             if (gameObject.activeInHierarchy)
                 UpdateTree();
@@ -153,27 +153,27 @@ namespace Markers
                 target.Activate();
             }
 
-            _vector3 = _uiPointer.WorldToScreenPoint(marker.Position);
+            _screenPosition = _uiPointer.WorldToScreenPoint(marker.Position);
             _lookDirection = marker.Position - _player.transform.position;
             _dot = Vector3.Dot(_player.forward, _lookDirection.normalized);
             if (_dot > 0f)
             {
                 _objects[marker.Uid].Activate();
-                _objects[marker.Uid].SetPosition(_vector3);
+                _objects[marker.Uid].SetPosition(_screenPosition);
             }
             else if (_dot < 0f && marker.IsAlwaysVisible)
             {
-                _uiDirection = _vector3 -
+                _uiDirection = _screenPosition -
                                _uiPointer.UiPosition;
                 _uiDirection.z = 0; //убираем z координату
                 _vectorLenght = _uiDirection.sqrMagnitude > _circleRad || _uiDirection.sqrMagnitude == 0f
                     ? 1f
                     : Mathf.Sqrt(_circleRad /
                       _uiDirection.sqrMagnitude);
-                _vector3 = _uiPointer.UiPosition - _uiDirection * _vectorLenght;
-                _vector3 = UiPointer.ClampVector(_vector3, _vector3Min, _vector3Max);
+                _screenPosition = _uiPointer.UiPosition - _uiDirection * _vectorLenght;
+                _screenPosition = UiPointer.ClampVector(_screenPosition, _positionMin, _positionMax);
                 _objects[marker.Uid].Activate();
-                _objects[marker.Uid].SetPosition(_vector3);
+                _objects[marker.Uid].SetPosition(_screenPosition);
             }
             else
             {

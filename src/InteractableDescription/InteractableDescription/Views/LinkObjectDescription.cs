@@ -9,7 +9,7 @@ namespace InteractableDescription.Views
     {
         [Inject] private DescriptionClick _onClick;
         private string _name;
-        private BaseDescription _obj;
+        private BaseDescription _description;
         public override ObjectDescriptionType Type => ObjectDescriptionType.Link;
         public override string Name => _name;
 
@@ -18,10 +18,10 @@ namespace InteractableDescription.Views
             transform.SetParent(FindObjectOfType<Canvas>().transform, false);
         }
 
-        public void Show(string name, BaseDescription obj)
+        public void Show(string name, BaseDescription description)
         {
             _name = name;
-            _obj = obj;
+            _description = description;
             _onClick.Fire(this);
         }
 
@@ -64,7 +64,7 @@ namespace InteractableDescription.Views
 
         public override void Dispose()
         {
-            _obj.Hide();
+            _description.Hide();
         }
     }
 }

@@ -158,10 +158,10 @@ namespace InteractableInterface.Models
             {
                 if (window.Window.IsActive)
                 {
-                    var w = window.GetSelectedWindow();
-                    if (w != null)
+                    var selected = window.GetSelectedWindow();
+                    if (selected != null)
                     {
-                        openWindows.Add(w);    
+                        openWindows.Add(selected);    
                     }
                     else
                     {

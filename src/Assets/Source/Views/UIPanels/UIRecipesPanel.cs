@@ -62,8 +62,7 @@ namespace Survival.Views.UIPanels
       var index = 0;
       foreach (var recipe in recipes)
       {
-        var counter = index;
-        if (_recipes.Count <= counter)
+        if (_recipes.Count <= index)
         {
           var slot = _container.InstantiatePrefab(_recipePrefab).GetComponent<UIRecipeSlot>();
           slot.transform.SetParent(_recipesContainer, false);
@@ -71,10 +70,10 @@ namespace Survival.Views.UIPanels
           _recipes.Add(slot);
         }
         
-        _recipes[counter].GetComponent<InteractableComponent>().SetComponentUid(recipe.Uid);
-        _recipes[counter].gameObject.SetActive(true);
-        _recipes[counter].Set(_localization.Get(recipe.Uid, "Name"), recipe.Icon);
-        _recipes[counter].Listen(counter, _onSelect);
+        _recipes[index].GetComponent<InteractableComponent>().SetComponentUid(recipe.Uid);
+        _recipes[index].gameObject.SetActive(true);
+        _recipes[index].Set(_localization.Get(recipe.Uid, "Name"), recipe.Icon);
+        _recipes[index].Listen(index, _onSelect);
         index++;
       }
       _interactableUpdate.Fire();

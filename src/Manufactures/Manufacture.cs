@@ -73,8 +73,8 @@ namespace Manufactures
             var target = CalculateSteps();
             if (target > -1)
             {
-                var value = (int) (delta + Progress.Value) / Recipe.Duration;
-                if (value >= target) //Done all steps
+                var steps = (int) (delta + Progress.Value) / Recipe.Duration;
+                if (steps >= target) //Done all steps
                 {
                     Produce(target);
                     var result = target * Recipe.Duration - (int) Progress.Value;
@@ -82,11 +82,11 @@ namespace Manufactures
                     return result;
                 }
 
-                if (value > 0) // Done steps <= target
+                if (steps > 0) // Done steps <= target
                 {
-                    Produce(value);
-                    Progress.Value = (delta + Progress.Value) % (value * Recipe.Duration);
-                    return value * Recipe.Duration - (int) Progress.Value;
+                    Produce(steps);
+                    Progress.Value = (delta + Progress.Value) % (steps * Recipe.Duration);
+                    return steps * Recipe.Duration - (int) Progress.Value;
                 }
 
                 Progress.Value += delta;

@@ -76,8 +76,7 @@ namespace Manufactures
                 {
                     Produce(step);
                     Progress.Value = (delta + Progress.Value) % (step * Recipe.Duration);
-                    int result = ((step * Recipe.Duration) - (int)Progress.Value);
-                    return result;
+                    return ((step * Recipe.Duration) - (int)Progress.Value);
                 }
                 else
                 {
@@ -94,7 +93,7 @@ namespace Manufactures
 
         private int CalculateSteps()
         {
-            int[] test = new int[Recipe.Result.Length];
+            int[] stepsPerResult = new int[Recipe.Result.Length];
             var empty = Output.Count(f => f.IsEmpty());
             for (int i = 0; i < Recipe.Result.Length; i++)
             {
@@ -119,10 +118,10 @@ namespace Manufactures
                     res = 1;
                 }
 
-                test[i] = res;
+                stepsPerResult[i] = res;
             }
 
-            return test.Min();
+            return stepsPerResult.Min();
         }
 
         public void Reset()
@@ -146,22 +145,22 @@ namespace Manufactures
             var i = 1;
             for (int j = 0; j < count; j++)
             {
-                var rr = _random.Next(0, Recipe.Result.Length);
-                var ingr = Recipe.Result[rr];
+                var index = _random.Next(0, Recipe.Result.Length);
+                var ingr = Recipe.Result[index];
                 Cell cell = GetOutputOrEmpty(ingr.Thing.Uid);
-                var num = ingr.Amount;
+                var amount = ingr.Amount;
 
                 if (cell.IsEmpty())
                 {
-                    cell.Set(ingr.Item, num);
+                    cell.Set(ingr.Item, amount);
                 }
                 else
                 {
-                    cell.Add(num);
+                    cell.Add(amount);
                 }
 
                 data.Add("item" + i, ingr.Item.Uid.Uid);
-                data.Add("quantity" + i++, num.ToString());
+                data.Add("quantity" + i++, amount.ToString());
             }
 
             _analitics.Event("game.craft.item.station", data);

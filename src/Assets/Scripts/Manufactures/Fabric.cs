@@ -58,8 +58,7 @@ namespace Manufactures
                 {
                     Produce(step);
                     Progress.Value = (delta + Progress.Value) % (step * Recipe.Duration);
-                    int result = ((step * Recipe.Duration) - (int)Progress.Value);
-                    return result;
+                    return ((step * Recipe.Duration) - (int)Progress.Value);
                 }
                 else
                 {
@@ -77,7 +76,7 @@ namespace Manufactures
 
         private int CalculateSteps()
         {
-            int[] test = new int[Recipe.Result.Length];
+            int[] stepsPerResult = new int[Recipe.Result.Length];
             var empty = Output.Count(f => f.IsEmpty());
             for (int i = 0; i < Recipe.Result.Length; i++)
             {
@@ -98,10 +97,10 @@ namespace Manufactures
                 var freeSpace = ingr.Item.StackSize - cell.Quantity;
                 int res = freeSpace / ingr.Amount;
 
-                test[i] = res;
+                stepsPerResult[i] = res;
             }
 
-            return test.Min();
+            return stepsPerResult.Min();
         }
 
         public void Reset()
@@ -126,19 +125,19 @@ namespace Manufactures
             foreach (var ingredient in Recipe.Result)
             {
                 Cell cell = GetOutputOrEmpty(ingredient.Thing.Uid);
-                var num = count * ingredient.Amount;
+                var amount = count * ingredient.Amount;
 
                 if (cell.IsEmpty())
                 {
-                    cell.Set(ingredient.Item, num);
+                    cell.Set(ingredient.Item, amount);
                 }
                 else
                 {
-                    cell.Add(num);
+                    cell.Add(amount);
                 }
 
                 data.Add("item" + i, ingredient.Item.Uid.Uid);
-                data.Add("quantity" + i++, num.ToString());
+                data.Add("quantity" + i++, amount.ToString());
             }
 
             _analitics.Event("game.craft.item.station", data);

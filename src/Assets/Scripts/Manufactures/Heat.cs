@@ -63,21 +63,21 @@ namespace Manufactures
             }
             else if (Calorific == 0)
             {
-                int val2 = (int)Callories.Value;
+                int rest = (int)Callories.Value;
                 Callories.Value = 0;
-                return val2;
+                return rest;
             }
 
             var calories = Amount;
 
             if (calories > delta)
             {
-                var num3 = calories - delta;
-                var num4 = Mathf.Max(Calorific, 1);
+                var left = calories - delta;
+                var perItem = Mathf.Max(Calorific, 1);
 
-                if (num3 >= Calorific)
+                if (left >= Calorific)
                 {
-                    Input.Set(Input.Thing, num3 / Calorific);
+                    Input.Set(Input.Thing, left / Calorific);
 
                     if (Input.Quantity == 0)
                     {
@@ -89,7 +89,7 @@ namespace Manufactures
                     Input.Reset();
                 }
 
-                Callories.Value = num3 % num4;
+                Callories.Value = left % perItem;
 
                 return delta;
             }

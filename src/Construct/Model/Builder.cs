@@ -46,8 +46,7 @@ namespace Construct.Model
 
             var grid = _coordinates.ToGrid(localPosition);
             var section = new Section(grid, placement, construction.Uid, position, rotation);
-            var instance = Create(section, construction);
-            return instance;
+            return Create(section, construction);
         }
 
         public ConstructionInstance Create(Section section, Construction construction)
@@ -63,9 +62,7 @@ namespace Construct.Model
             }
 
             _building.Add(section);
-            var instance = Instantiate(section, construction);
-
-            return instance;
+            return Instantiate(section, construction);
         }
 
         private ConstructionInstance Instantiate(Section section, Construction construction)

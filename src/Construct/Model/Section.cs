@@ -62,7 +62,7 @@ namespace Construct.Model
 
         public SectionChild[] Ground()
         {
-            var chidlds = new[]
+            return new[]
             {
                 CenterChild(X, Y, Z),
                 
@@ -71,8 +71,6 @@ namespace Construct.Model
                 WallChild(X, Y + 1, Z),
                 WallChild(X, Y - 1, Z),
             };
-
-            return chidlds;
         }
 
         public SectionChild[] Wall()
@@ -183,8 +181,7 @@ namespace Construct.Model
 
         public SectionChild[] SupportBarrle()
         {
-            var child = new[] { GroundChild(X, Y, Z) };
-            return child;
+            return new[] { GroundChild(X, Y, Z) };
         }
 
         private SectionChild CenterChild(int x, int y, int z)

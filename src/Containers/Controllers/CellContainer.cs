@@ -60,31 +60,31 @@ namespace Containers.Controllers
 			return false;
         }
 
-		public bool Swap(int a, Cell other)
+		public bool Swap(int index, Cell other)
 		{
-			if (!Check(a))
+			if (!Check(index))
 			{
 				return false;
 			}
 			
-			if (Storage.Cells[a] == other)
+			if (Storage.Cells[index] == other)
 			{
 				return false;
 			}
 			
-			Storage.Cells[a].Swap(other);
+			Storage.Cells[index].Swap(other);
 			Storage.Fire();
             return true;
 		}
 
-		public bool SwapOrCombine(int a, Cell other)
+		public bool SwapOrCombine(int index, Cell other)
 		{
-			if (!Check(a))
+			if (!Check(index))
 			{
 				return false;
 			}
 
-			var cell = Storage.Cells[a];
+			var cell = Storage.Cells[index];
 			if (cell == other) {
 				return false;
 			}
@@ -104,7 +104,7 @@ namespace Containers.Controllers
 				return true;
 			}
 
-			Storage.Cells[a].Swap(other);
+			Storage.Cells[index].Swap(other);
 			Storage.Fire();
             return true;
 		}

@@ -121,9 +121,9 @@ namespace Survival.Windows
             _advertise.Show(Advertise.Rewarded, OnVideoComplete);
         }
 
-        private void OnVideoComplete(AdvertiseResult obj)
+        private void OnVideoComplete(AdvertiseResult result)
         {
-            switch (obj)
+            switch (result)
             {
                 case AdvertiseResult.Success:
                     _player.RespawnType = RespawnType.Video;
@@ -145,7 +145,7 @@ namespace Survival.Windows
                     _view.BlockedVideo();
                     break;
                 default:
-                    throw new ArgumentOutOfRangeException(nameof(obj), obj, null);
+                    throw new ArgumentOutOfRangeException(nameof(result), result, null);
             }
         }
 

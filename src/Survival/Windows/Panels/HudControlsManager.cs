@@ -162,9 +162,9 @@ namespace Survival.Windows.Panels
             _levelManager.LoadScene("Map");
         }
 
-        private void OnAddSpecial(string obj)
+        private void OnAddSpecial(string item)
         {
-            if (obj != "Dublon")
+            if (item != "Dublon")
                 return;
 
             var entry = _statisticsManager.GetEntry("player.collected.dublon");
@@ -183,9 +183,9 @@ namespace Survival.Windows.Panels
             _advertise.Show(Advertise.Rewarded, OnCompleteVideo);
         }
 
-        private void OnCompleteVideo(AdvertiseResult obj)
+        private void OnCompleteVideo(AdvertiseResult result)
         {
-            switch (obj)
+            switch (result)
             {
                 case AdvertiseResult.Finished:
                     int cashback = 0;
@@ -222,7 +222,7 @@ namespace Survival.Windows.Panels
                     _view.DublonClose();
                     break;
                 default:
-                    throw new ArgumentOutOfRangeException(nameof(obj), obj, null);
+                    throw new ArgumentOutOfRangeException(nameof(result), result, null);
             }
         }
 
@@ -319,7 +319,7 @@ namespace Survival.Windows.Panels
             }
         }
 
-        private void OnSwimming(bool obj)
+        private void OnSwimming(bool isSwim)
         {
             _currentLerp = null;
             _lastPressed = false;

@@ -101,15 +101,15 @@ namespace Survival.Windows.Panels
             Player.Points += CraftPointsForLevel;
             CurrentExpirience = 0;
 
-            var max = _level;
-            _view.SetLevel(max);
+            var level = _level;
+            _view.SetLevel(level);
 
-            Dictionary<string, object> responedHash =
+            Dictionary<string, object> parameters =
                 new Dictionary<string, object>()
                 {
-                    {"Level", max.ToString()}
+                    {"Level", level.ToString()}
                 };
-            _analytics.Event("player.level.up", responedHash);
+            _analytics.Event("player.level.up", parameters);
         }
 
         public void Initialize()

@@ -70,8 +70,8 @@ namespace Survival.Windows.Panels
             _selection.Listen(Refresh);
             _selection.Register(_instance.StorageOutput);
 
-            var nm = _localization.Get("Station.Fabric", _instance.Name);
-            _view.Listen(nm, OnCollect, OnVideo, _dragItem);
+            var name = _localization.Get("Station.Fabric", _instance.Name);
+            _view.Listen(name, OnCollect, OnVideo, _dragItem);
 
             _view.ContainerListen(OnClick, OnClick, _instance.StorageOutput);
             _view.OpenCraftWindow(_instance.Manufacture.Recipe);

@@ -77,8 +77,8 @@ namespace Survival.Windows.Panels
             _selection.Listen(Refresh);
             _selection.Register(_instance.StorageInput);
             _selection.Register(_instance.StorageOutput);
-            var uid = _localization.Get("Station." + Uid, _instance.Name);
-            _view.Listen(uid, _container.Storage, _instance.Recipes, OnRecipes, OnSpeedUp, OnCollect, OnRecieptSelect, _dragItem);
+            var name = _localization.Get("Station." + Uid, _instance.Name);
+            _view.Listen(name, _container.Storage, _instance.Recipes, OnRecipes, OnSpeedUp, OnCollect, OnRecieptSelect, _dragItem);
             _view.ContainerListen(OnClick, OnDrag, _instance.StorageInput);
             _view.ContainerListen(null, null, _instance.StorageOutput);
             _selection.Refresh();

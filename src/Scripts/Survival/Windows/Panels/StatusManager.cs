@@ -7,8 +7,8 @@ namespace Survival.Windows.Panels {
 		private readonly UIHudStatusBar _view;
 		private readonly StatusSignals _status;
 
-		public StatusManager(UIHudStatusBar hide, StatusSignals status) {
-			_view = hide;
+		public StatusManager(UIHudStatusBar view, StatusSignals status) {
+			_view = view;
 			_status = status;
 		}
 

@@ -177,9 +177,7 @@ namespace Survival.Windows.Panels
 
         public ChristmasTreeView FindTree()
         {
-            var result = _builder.Find(_instance.Uid.Remove(0, 1)).GetComponent<ChristmasTreeView>();
-
-            return result;
+            return _builder.Find(_instance.Uid.Remove(0, 1)).GetComponent<ChristmasTreeView>();
         }
 
         bool PutFilter(Cell cell, int index, CellContainer storage)
@@ -301,16 +299,16 @@ namespace Survival.Windows.Panels
 
         public void GenerateGifts()
         {
-            var rng = Random.Range(0, _gifts.List.Count);
-            var thingType = _gifts.List[rng];
+            var index = Random.Range(0, _gifts.List.Count);
+            var thingType = _gifts.List[index];
 
             var amount = Random.Range(1, 5);
             var item = _gifts.Get(thingType);
 
             _instance.StorageOutput.Cells[0].Set(item, amount);
 
-            rng = Random.Range(0, _gifts.List.Count);
-            thingType = _gifts.List[rng];
+            index = Random.Range(0, _gifts.List.Count);
+            thingType = _gifts.List[index];
 
             amount = Random.Range(10, 20);
             item = _gifts.Get(thingType);

@@ -192,11 +192,11 @@ namespace Survival.Windows.Panels
         {
             _view.Refresh(_instance.StorageOutput);
 
-            var outputStorage = _instance.IsEmptyStorages(_instance.StorageOutput);
-            if (_outputStorageState != outputStorage)
+            var storagesState = _instance.IsEmptyStorages(_instance.StorageOutput);
+            if (_outputStorageState != storagesState)
             {
-                _view.SetActiveCollect(outputStorage == StationInstance.StoragesStateEnum.FilledOut);
-                _outputStorageState = outputStorage;
+                _view.SetActiveCollect(storagesState == StationInstance.StoragesStateEnum.FilledOut);
+                _outputStorageState = storagesState;
             }
         }
 
@@ -222,12 +222,12 @@ namespace Survival.Windows.Panels
                 if (putValue > 0)
                     cell.Add(putValue);
             }
-            Dictionary<string, object> responedHash =
+            Dictionary<string, object> parameters =
                 new Dictionary<string, object>()
                 {
                     {"name", _instance.Name}
                 };
-            _analytics.Event("station.boost", responedHash);
+            _analytics.Event("station.boost", parameters);
         }
 
         public bool IsPaused { get; private set; }

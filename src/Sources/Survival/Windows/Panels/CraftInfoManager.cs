@@ -93,7 +93,7 @@ namespace Survival.Windows.Panels
                 return false;
             _queue.Apply(_selected, _quantity);
             _onCrafted.Fire();
-            Dictionary<string, object> responedHash = new Dictionary<string, object>
+            Dictionary<string, object> parameters = new Dictionary<string, object>
             {
                 {"type", _selected.Kind.ToString()},
                 {"item", _selected.Uid},
@@ -104,7 +104,7 @@ namespace Survival.Windows.Panels
                 }
             };
             _statisticsInc.Fire("craft.item." + _selected.Uid);
-            _analytics.Event("game.craft.item", responedHash);
+            _analytics.Event("game.craft.item", parameters);
             SetRecipe(_current);
             return true;
         }

@@ -279,7 +279,7 @@ namespace Survival.Windows.Panels
             var deltaTime = (int)(Time.realtimeSinceStartup - _lastTime);
             if (deltaTime > 0)
             {
-                _seconds = DateTime.UtcNow.ToFileTimeUtc() / 10000000;
+                _seconds = DateTime.UtcNow.ToFileTimeUtc() / TimeSpan.TicksPerSecond;
                 _stations.Current.Refresh(_seconds+_boostTime);
                 _lastTime = Time.realtimeSinceStartup;
             }

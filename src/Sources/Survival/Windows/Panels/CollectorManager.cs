@@ -242,7 +242,7 @@ namespace Survival.Windows.Panels
             var seconds = (int)(Time.realtimeSinceStartup - _lastTime);
             if (seconds > 0)
             {
-                _seconds = DateTime.UtcNow.ToFileTimeUtc() / 10000000;
+                _seconds = DateTime.UtcNow.ToFileTimeUtc() / TimeSpan.TicksPerSecond;
                 _stations.Current.Refresh(_seconds);
                 _lastTime = Time.realtimeSinceStartup;
             }

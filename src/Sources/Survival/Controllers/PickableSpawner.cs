@@ -52,21 +52,21 @@ namespace Survival.Controllers
             _pool = pool;
             _pool.Spawner = this;
             _next = _settings.Next();
-            _onPause.Listen(b =>
+            _onPause.Listen(isPause =>
             {
-                if (b)
+                if (isPause)
                 {
-                    _isPause        = b;
+                    _isPause        = isPause;
                     _timeDifference = _next - Time.time;
                 }
                 else
                 {
-                    _isPause = b;
+                    _isPause = isPause;
                     _next    = _timeDifference + Time.time;
                 }
             });
 
-            _specialSpawnTime.Add("Dublon", 180f);
+            _specialSpawnTime.Add("Dublon", _dublonSpawnTime);
         }
 
         public string[] SpecialItems => _specialItems.ToArray();
@@ -80,22 +80,22 @@ namespace Survival.Controllers
             _removeSpecial.Listen(OnUseSpecial);
         }
 
-        private void OnUseSpecial(string obj)
+        private void OnUseSpecial(string uid)
         {
-            _specialItems.Remove(obj);
+            _specialItems.Remove(uid);
         }
 
-        private void OnGetSpecial(string obj)
+        private void OnGetSpecial(string uid)
         {
-            if (!_specialItems.Contains(obj))
+            if (!_specialItems.Contains(uid))
             {
-                _specialItems.Add(obj);
+                _specialItems.Add(uid);
             }
         }
 
-        private void OnTestSpawn(string obj)
+        private void OnTestSpawn(string uid)
         {
-            InstantiateItem(_containerGenerator.Get(obj));
+            InstantiateItem(_containerGenerator.Get(uid));
         }
 
         public void Unlisten()
@@ -109,7 +109,7 @@ namespace Survival.Controllers
 
         private void OnInstantiate(GameObject gameObject)
         {
-            var pickable = gameObject.AddComponent<PickableComponent>();
+            gameObject.AddComponent<PickableComponent>();
         }
 
         public bool IsPaused => false;

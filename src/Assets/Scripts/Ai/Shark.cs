@@ -94,9 +94,9 @@ namespace Survival.Ai
 
 			_actualSpeed = _speedMax;
 
-			_onPause.Listen(b =>
+			_onPause.Listen(isPause =>
             {
-                _isPause = b;
+                _isPause = isPause;
                 if (_isPause)
                 {
                     _audioSource.Pause();

@@ -28,7 +28,7 @@ namespace Survival.Controllers
 			
 			_spawner.Listen( OnSpawn );
 			
-			_onPause.Listen( b => _isPause = b );
+			_onPause.Listen( isPause => _isPause = isPause );
 		}
 
 		private void OnSpawn( GameObject instance )

@@ -37,9 +37,9 @@ namespace Survival.Activities
 
 			_transform = Camera.main.transform;
 
-			_onSwimming.Listen(b =>
+			_onSwimming.Listen(isSwim =>
 			{
-				if (b)
+				if (isSwim)
 				{
 					_preview.Hide();
 				}

@@ -89,7 +89,7 @@ namespace Survival.Controllers
             _updateInterfaceTree  = updateInterfaceTree;
             open.Listen(OnOpen);
             _backpackClose.Listen(OnClose);
-            onSwimming.Listen(p => _isSwim = p);
+            onSwimming.Listen(isSwim => _isSwim = isSwim);
         }
 
         private void OnClose()
@@ -114,7 +114,7 @@ namespace Survival.Controllers
             _instances.Add(instance);
             var marker = new Marker(instance.Name + instance.Uid, component.Icon, component.transform.position + Vector3.up, 2.5f, true, false,
                                     () => { OnOpen(component); });
-            marker.SupportUid = SetSupportName(instance.Name);
+            marker.SupportUid = NextSupportName(instance.Name);
             _listenMarker.Fire(marker);
             _stationMarkers.Add(instance.Name, marker);
             component.Disposed += () =>
@@ -126,7 +126,7 @@ namespace Survival.Controllers
             };
         }
 
-        private string SetSupportName(string name)
+        private string NextSupportName(string name)
         {
             if (_stationMarkers.ContainsKey(name))
             {
@@ -140,12 +140,12 @@ namespace Survival.Controllers
 
         private void UpdateMarkerName()
         {
-            foreach (var mgroup in _stationMarkers)
+            foreach (var group in _stationMarkers)
             {
                 var i = 1;
-                foreach (var marker in mgroup.Value)
+                foreach (var marker in group.Value)
                 {
-                    marker.SupportUid = mgroup.Key + i;
+                    marker.SupportUid = group.Key + i;
                     i++;
                 }                
             }
@@ -181,7 +181,7 @@ namespace Survival.Controllers
 
         private void OnDestroyStation(StationInstance station)
         {
-            _instances.RemoveAll(f => f.Uid == station.Uid);
+            _instances.RemoveAll(instance => instance.Uid == station.Uid);
 
             if (station.StorageInput != null)
             {

@@ -39,8 +39,7 @@ namespace Survival.Controllers
                   .Select(container =>
                    {
                        SelectedContainer = container;
-                       var cell = container.Selected();
-                       return cell;
+                       return container.Selected();
                    })
                   .FirstOrDefault(c => c != null);
         }
@@ -51,7 +50,7 @@ namespace Survival.Controllers
 
         private Cell GetEmpty(Cell selected)
         {
-            Cell item = null;
+            Cell empty = null;
             foreach (var container in _containers)
             {
                 var cells = container.Storage.Cells;
@@ -61,12 +60,12 @@ namespace Survival.Controllers
                     {
                         if (PutFilter(selected, j, container))
                         {
-                            item = cells[j];
+                            empty = cells[j];
                         }
                     }
                 }
             }
-            return item;
+            return empty;
         }
 
         private int GetSelectedIndex()
@@ -183,10 +182,9 @@ namespace Survival.Controllers
             }
             container.Deselect();
             var cell = storage.Cells[index];
-            var c = storage.Cells[index];
             if (Selected != null)
             {
-                if (!PutFilter(c, index, SelectedContainer))
+                if (!PutFilter(cell, index, SelectedContainer))
                 {
                     Deselect();
                     return;
@@ -208,11 +206,11 @@ namespace Survival.Controllers
             var item = GetSelected();
             if (item != null)
             {
-                foreach (var action in _activities)
+                foreach (var activity in _activities)
                 {
-                    if (action.IsActual(ScreenState.Backpack))
+                    if (activity.IsActual(ScreenState.Backpack))
                     {
-                        action.Act();
+                        activity.Act();
                         Redraw();
                         break;
                     }
@@ -225,18 +223,18 @@ namespace Survival.Controllers
             var item = GetSelected();
             if (item != null && item.Quantity > 1)
             {
-                var ind = GetSelectedIndex();
-                if (!Filter(Selected, ind, SelectedContainer))
+                var index = GetSelectedIndex();
+                if (!Filter(Selected, index, SelectedContainer))
                 {
                     Deselect();
                     return;
                 }
                 var split = item.Quantity / 2;
-                var j      = GetEmpty(item);
-                if (j != null)
+                var empty  = GetEmpty(item);
+                if (empty != null)
                 {
                     item.Remove(split);
-                    j.Put(item.Thing, split);
+                    empty.Put(item.Thing, split);
                 }
             }
             Refresh();
@@ -255,11 +253,11 @@ namespace Survival.Controllers
 
         public bool IsActual()
         {
-            foreach (var action in _activities)
+            foreach (var activity in _activities)
             {
-                if (action.IsActual(ScreenState.Backpack))
+                if (activity.IsActual(ScreenState.Backpack))
                 {
-                    return action.Priority > -9999;
+                    return activity.Priority > -9999;
                 }
             }
 

@@ -22,7 +22,7 @@ namespace Survival.Controllers
         private readonly StatisticsAdd            _statisticsAdd;
         private readonly MovementFinish           _onMovementFinish;
         private          Vector3                  _velocity      = Vector3.zero;
-        private          float                    _last;
+        private          float                    _nextFootstep;
         private          Vector3                  _target        = Vector3.zero;
         private          bool                     _swimming;
         private          bool                     _jump;
@@ -176,13 +176,13 @@ namespace Survival.Controllers
 
         private void Footstep()
         {
-            if (_view.Grounded && Time.realtimeSinceStartup - _last > 0)
+            if (_view.Grounded && Time.realtimeSinceStartup - _nextFootstep > 0)
             {
                 if (_view.Velocity.sqrMagnitude > 0)
                 {
                     var    clip     = _swimming ? _settings.GetSwimming() : _settings.GetGround();
                     var    interval = _swimming ? _settings.Splash : _settings.Footstep;
-                    _last = Time.realtimeSinceStartup + interval;
+                    _nextFootstep = Time.realtimeSinceStartup + interval;
                     _view.Play(clip);
                 }
             }

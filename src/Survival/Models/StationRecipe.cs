@@ -16,24 +16,24 @@ namespace Survival.Models
         public Ingredient[] Result;
 
 		public void Inject(Things.Models.Items db){
-			foreach (var v in Consume)
+			foreach (var ingredient in Consume)
 			{
-				v.Item = db.Get(v.Thing);
+				ingredient.Item = db.Get(ingredient.Thing);
 			}
 
-			foreach (var v in Result)
+			foreach (var ingredient in Result)
 			{
-				v.Item = db.Get(v.Thing);
+				ingredient.Item = db.Get(ingredient.Thing);
 			}
 		}
 
 		public bool SimpleCanCreate(Containers.Models.Cell[] cells){
 			foreach(var item in Consume){
-				var contain = cells.Any(f => {
-					if(f == null || f.Thing == null){
+				var contain = cells.Any(cell => {
+					if(cell == null || cell.Thing == null){
 						return false;
 					}
-					return f.Thing.Uid.Uid == item.Thing.Uid;
+					return cell.Thing.Uid.Uid == item.Thing.Uid;
 				});
 				if(!contain){
 					return false;
@@ -45,7 +45,7 @@ namespace Survival.Models
 
         public bool CanCreate(Containers.Models.Cell[] cells)
         {
-		    Dictionary<string, int> it = new Dictionary<string, int>();
+		    Dictionary<string, int> quantities = new Dictionary<string, int>();
             foreach (var cell in cells)
             {
                 if (cell.Thing == null)
@@ -53,21 +53,21 @@ namespace Survival.Models
                     continue;
                 }
                var thingId= cell.Thing.Uid.Uid;
-               if(it.ContainsKey(thingId))
+               if(quantities.ContainsKey(thingId))
                {
-                   it[thingId]+=cell.Quantity;
+                   quantities[thingId]+=cell.Quantity;
                }
                else
                {
-                    it.Add(thingId,cell.Quantity);
+                    quantities.Add(thingId,cell.Quantity);
                }
             }
-            foreach (var v in Consume)
+            foreach (var ingredient in Consume)
             {
-                string idItem=v.Thing.Uid;
-                if(it.ContainsKey(idItem))
+                string idItem=ingredient.Thing.Uid;
+                if(quantities.ContainsKey(idItem))
                 {
-                    if (it[idItem] < v.Amount)
+                    if (quantities[idItem] < ingredient.Amount)
                     {
                         return false;
                     }

@@ -35,14 +35,14 @@ namespace Survival.Models
 			}
 
 			var attempts = UnityEngine.Random.Range(Min, Max + 1);
-			var returnItems = SetEntries(items, attempts);
+			var picked = PickEntries(items, attempts);
 
 			var entries = new ThingEntry[attempts];
-			returnItems.CopyTo(entries, 0);
+			picked.CopyTo(entries, 0);
 			return entries;
 		}
 
-		private ThingEntry[] SetEntries(List<ThingEntry> items, int attempts)
+		private ThingEntry[] PickEntries(List<ThingEntry> items, int attempts)
 		{
 			var amounts = 0f;
 			var count = 0;

@@ -17,7 +17,7 @@ namespace Survival.GameOver
         [SerializeField] private Button _button;
         [SerializeField] private Text _label;
         [SerializeField] private Animator _animator;
-        private int _uid = 0;
+        private int _index = 0;
 
         private Action _onComplete;
 
@@ -27,7 +27,7 @@ namespace Survival.GameOver
 
         public void Set(int index, bool video, string icon, string amount)
         {
-            _uid = index;
+            _index = index;
             _top.Deactivate();
             UISupport.SetSprite(_item, icon);
 
@@ -37,7 +37,7 @@ namespace Survival.GameOver
 
         public void Listen(Action<int> callback, Action onComplete)
         {
-            _button.ListenClick(callback, _uid);
+            _button.ListenClick(callback, _index);
             _onComplete = onComplete;
         }
 

@@ -109,27 +109,27 @@ namespace Survival.GameOver
             foreach (var kind in _settings.Boxes)
             {
                 var box = _view.Create(_prefab);
-                var random = default(Ingredient);
+                var ingredient = default(Ingredient);
                 if (inventory != null && inventory.Cells.Count > 1 && inventory.Cells.Any(cell => cell.U != "Hook"))
-                    random = GetRandomItemInInventory(inventory);
+                    ingredient = GetRandomItemInInventory(inventory);
                 else
-                    random = GetRandomItem(allItems);
-                random.Item = _db.Get(random.Thing);
+                    ingredient = GetRandomItem(allItems);
+                ingredient.Item = _db.Get(ingredient.Thing);
 
-                _ingredientsList[index] = random;
+                _ingredientsList[index] = ingredient;
 
-                box.Set(index, kind == BoxKind.Video, random.Item.Icon, random.Amount.ToString());
+                box.Set(index, kind == BoxKind.Video, ingredient.Item.Icon, ingredient.Amount.ToString());
                 _boxes.Add(box);
                 index++;
                 box.gameObject.SetActive(false);
             }
 
-            var call = 1f;
+            var delay = 1f;
 
             foreach (var box in _boxes)
             {
-                DOVirtual.DelayedCall(call, () => { box.gameObject.SetActive(true); });
-                call += 0.2f;
+                DOVirtual.DelayedCall(delay, () => { box.gameObject.SetActive(true); });
+                delay += 0.2f;
             }
 
             if (!HasInternet) _view.NoInternet();
@@ -140,22 +140,20 @@ namespace Survival.GameOver
             CellData cell = null;
             var random = new System.Random(_seed++);
 
-            var removed = 0;
+            var index = 0;
             do
             {
-                removed = random.Next(0, cells.Cells.Count);
-                cell = cells.Cells[removed];
+                index = random.Next(0, cells.Cells.Count);
+                cell = cells.Cells[index];
             } while (cell.U == "Hook");
 
-            cells.Cells.RemoveAt(removed);
+            cells.Cells.RemoveAt(index);
 
-            var result = new Ingredient
+            return new Ingredient
             {
                 Thing = new ThingType(cell.U),
                 Amount = cell.Q
             };
-
-            return result;
         }
 
         private Ingredient GetRandomItem(CellsData cells)
@@ -168,13 +166,11 @@ namespace Survival.GameOver
                 cell = cells.Cells[random.Next(0, cells.Cells.Count)];
             } while (cell.U == "Hook");
 
-            var result = new Ingredient
+            return new Ingredient
             {
                 Thing = new ThingType(cell.U),
                 Amount = cell.Q
             };
-
-            return result;
         }
 
         public override void Listen()

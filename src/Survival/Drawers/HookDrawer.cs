@@ -47,7 +47,7 @@ namespace Survival.Drawers {
             Pull,
         }
 
-        private int _defaultMask = 0;
+        private int _defaultLayer = 0;
 
         [SerializeField]
         private float _hookBackSpeed = 3;
@@ -55,8 +55,8 @@ namespace Survival.Drawers {
         private float _pressTime;
         private float _force;
         private float _hookStartPullDist;
-        private Vector2 _vector2Temp1;
-        private Vector2 _vector2Temp2;
+        private Vector2 _hookFlat;
+        private Vector2 _cameraFlat;
 
         private HookState _state;
         private bool _pull;
@@ -69,7 +69,7 @@ namespace Survival.Drawers {
             _hand = Object.FindObjectOfType<HandTag>().transform;
             _camera = Camera.main.transform;
             gameObject.SetActive(false);
-            _defaultMask = LayerMask.NameToLayer("Default");
+            _defaultLayer = LayerMask.NameToLayer("Default");
         }
 
         void Update() {
@@ -101,17 +101,17 @@ namespace Survival.Drawers {
                 if (mag > 0) transform.rotation = Quaternion.LookRotation(change);
                 
             } else {
-                var pickable = Physics.OverlapSphere(transform.position, 1f, _mask);
-                foreach (var pick in pickable) {
-                    D.Log("Overlap", pick.name);
+                var colliders = Physics.OverlapSphere(transform.position, 1f, _mask);
+                foreach (var collider in colliders) {
+                    D.Log("Overlap", collider.name);
                     
-                    pick.GetComponent<FloatingItemComponent>().IsFloating = false;
-                    var comp = pick.GetComponent<PickableComponent>();
-                    comp.Disable();
-                    comp.IsPickable = false;
-                    pick.transform.SetParent(transform);
-                    pick.transform.DOLocalMove(Vector3.zero, 0.4f);
-                    _pickable.Add(comp);
+                    collider.GetComponent<FloatingItemComponent>().IsFloating = false;
+                    var pickable = collider.GetComponent<PickableComponent>();
+                    pickable.Disable();
+                    pickable.IsPickable = false;
+                    collider.transform.SetParent(transform);
+                    collider.transform.DOLocalMove(Vector3.zero, 0.4f);
+                    _pickable.Add(pickable);
                 }
             }
 
@@ -131,10 +131,10 @@ namespace Survival.Drawers {
 
         //Distance between hook and cam in V2
         private float HookDistanceAtCamInV2() {
-            _vector2Temp1.Set(transform.position.x, transform.position.z);
-            _vector2Temp2.Set(_camera.position.x, _camera.position.z);
+            _hookFlat.Set(transform.position.x, transform.position.z);
+            _cameraFlat.Set(_camera.position.x, _camera.position.z);
 
-            return Mathf.Clamp(Vector2.Distance(_vector2Temp1, _vector2Temp2), 0, int.MaxValue);
+            return Mathf.Clamp(Vector2.Distance(_hookFlat, _cameraFlat), 0, int.MaxValue);
         }
 
         public void Drop() {
@@ -153,11 +153,11 @@ namespace Survival.Drawers {
             gameObject.SetActive(false);
             _line.SetPosition(0, Vector3.zero);
             _line.SetPosition(1, Vector3.zero);
-            var lst = new List<string>();
+            var uids = new List<string>();
             for (int i = 0; i < _pickable.Count; i++) {
 
                 if (! _pickable[i].Special) {
-                    lst.Add(_pickable[i].Uid);
+                    uids.Add(_pickable[i].Uid);
                 } else {
                     _getSpecial.Fire(_pickable[i].Uid);
                 }
@@ -167,7 +167,7 @@ namespace Survival.Drawers {
             
             _pickable.Clear();
             _state = HookState.None;
-            return lst.ToArray();
+            return uids.ToArray();
         }
 
         public void Listen(Action<double> onCollide, Action onMiss) {

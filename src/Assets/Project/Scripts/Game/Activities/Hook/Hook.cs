@@ -108,9 +108,9 @@ namespace Survival.Activities
 		{
 			string[] takeable = _hook.Take();
 
-			foreach (string s in takeable)
+			foreach (string uid in takeable)
 			{
-				var entries = _pickables.Get(s).GetEntries();
+				var entries = _pickables.Get(uid).GetEntries();
 
 				int takableAmount = 0;
 

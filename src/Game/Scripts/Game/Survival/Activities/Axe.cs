@@ -109,13 +109,13 @@ namespace Survival.Activities
                 }
                 else if (collider.CompareTag("Item"))
                 {
-                    var _current = hit.transform.GetComponent<Components.PickableComponent>();
+                    var component = hit.transform.GetComponent<Components.PickableComponent>();
 
-                    CalculateCount(_current, () =>
+                    CalculateCount(component, () =>
                     {
-                        if (!_current.Special)
+                        if (!component.Special)
                         {
-                            var pickable = _pickablesManager.Get(_current.Uid);
+                            var pickable = _pickablesManager.Get(component.Uid);
                             if (pickable.Kind == _selected.Thing.Kind && pickable.Thing == _selected.Thing.Uid)
                             {
                                 var entries = pickable.GetEntries();
@@ -142,10 +142,10 @@ namespace Survival.Activities
                         }
                         else
                         {
-                            _addSpecialItem.Fire(_current.Uid);
+                            _addSpecialItem.Fire(component.Uid);
                         }
                         
-                        _current.Destroy();
+                        component.Destroy();
                     });
                 }
             }

@@ -68,17 +68,17 @@ namespace Survival.Activities
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit, _distance))
 				{
-					Collider find = hit.collider;
+					Collider collider = hit.collider;
 
-					if (find != null)
+					if (collider != null)
 					{
-						if(find.CompareTag("Resources"))
+						if(collider.CompareTag("Resources"))
 						{
-							_resourcesManager.Take(find.GetComponent<ResourcesId>(),_selected.Thing.Use);
+							_resourcesManager.Take(collider.GetComponent<ResourcesId>(),_selected.Thing.Use);
 						}
-						else if(find.CompareTag("Enemy"))
+						else if(collider.CompareTag("Enemy"))
 						{
-							Debug.Log("Damege " + _damage + " "+ find.name );
+							Debug.Log("Damege " + _damage + " "+ collider.name );
 						}
 					}
 				}

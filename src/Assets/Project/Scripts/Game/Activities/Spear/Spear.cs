@@ -76,11 +76,11 @@ namespace Survival.Activities
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit, _distance, _layerMask))
 				{
-					Collider find = hit.collider;
+					Collider collider = hit.collider;
 
-					if (find != null)
+					if (collider != null)
 					{
-						if(find.CompareTag("Enemy"))
+						if(collider.CompareTag("Enemy"))
 						{
 							_shark.ApplyDamage();
 							PlayRandomActionAudio();

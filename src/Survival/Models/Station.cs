@@ -114,8 +114,8 @@ namespace Survival.Models
 						Progress = Data.SingleOrDefault(x => x.Key == "Progress")
 					};
 
-					collectItems.Listen((u, item, count) => {
-						if(u == Uid){
+					collectItems.Listen((stationUid, item, count) => {
+						if(stationUid == Uid){
 							collector.OnCollect(item, count);
 						}
 					});

@@ -203,11 +203,11 @@ namespace Survival.Drawers {
         }
 
         private void SetDropObjectMesh() {
-            var findMesh = _armsDrawer.Current;
-            if (_objectName == findMesh.name) return;
-            var meshFilter = findMesh.GetComponentInChildren<MeshFilter>();
+            var tool = _armsDrawer.Current;
+            if (_objectName == tool.name) return;
+            var meshFilter = tool.GetComponentInChildren<MeshFilter>();
             _mesh.mesh = meshFilter.mesh;
-            _objectName = findMesh.name;
+            _objectName = tool.name;
         }
 
         public float Press() {

@@ -39,17 +39,17 @@ namespace ObjectSpawner
         private void Init()
         {
             _spawnGroup = new GameObject() {name = "SpawnGroup"}.transform;
-            foreach (var obj in _objectBase)
+            foreach (var data in _objectBase)
             {
-                var prefab = _prefabsManager.Get(obj.Uid);
-                var o = (GameObject) UnityEngine.Object.Instantiate(prefab, obj.Position, obj.Rotation);
-                var t = o.transform;
-                t.localScale = new Vector3(obj.Scale, obj.Scale, obj.Scale);
-                t.SetParent(_spawnGroup, false);
-                var pickable = o.GetComponent<PickableComponent>();
+                var prefab = _prefabsManager.Get(data.Uid);
+                var spawned = UnityEngine.Object.Instantiate(prefab, data.Position, data.Rotation);
+                var spawnedTransform = spawned.transform;
+                spawnedTransform.localScale = new Vector3(data.Scale, data.Scale, data.Scale);
+                spawnedTransform.SetParent(_spawnGroup, false);
+                var pickable = spawned.GetComponent<PickableComponent>();
                 pickable.OnDestroy += () => PickableOnDestroy(pickable.gameObject);
-                if (!IsFreePlace(t))
-                    o.SetActive(false);
+                if (!IsFreePlace(spawnedTransform))
+                    spawned.SetActive(false);
             }
         }
 

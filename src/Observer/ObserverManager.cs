@@ -19,29 +19,29 @@ namespace Observer
             _unLoadLevel = unLoadLevel;
         }
 
-        public void RegisterObservable<T>(Observable<T> obj)
+        public void RegisterObservable<T>(Observable<T> observable)
         {
-            if (obj.DisposeInNewScene)
+            if (observable.DisposeInNewScene)
             {
-                _unLoadLevel.Listen((() => Remove<T>(obj.Uid)));
+                _unLoadLevel.Listen((() => Remove<T>(observable.Uid)));
             }
 
             if (_typesObservable.ContainsKey(typeof(T)))
             {
-                if (_typesObservable[typeof(T)].ContainsKey(obj.Uid))
+                if (_typesObservable[typeof(T)].ContainsKey(observable.Uid))
                 {
-                    D.Warning($"[ObserverManager] Dublicate key added: {obj.Uid}");
-                    _typesObservable[typeof(T)][obj.Uid] = obj;
+                    D.Warning($"[ObserverManager] Dublicate key added: {observable.Uid}");
+                    _typesObservable[typeof(T)][observable.Uid] = observable;
                 }
                 else
                 {
-                    _typesObservable[typeof(T)].Add(obj.Uid, obj);
+                    _typesObservable[typeof(T)].Add(observable.Uid, observable);
                 }
             }
             else
             {
-                var newValue = new Dictionary<string, object> {{obj.Uid, obj}};
-                _typesObservable.Add(typeof(T), newValue);
+                var observables = new Dictionary<string, object> {{observable.Uid, observable}};
+                _typesObservable.Add(typeof(T), observables);
             }
         }
 
@@ -56,17 +56,17 @@ namespace Observer
             }
             else
             {
-                var newValue = new Dictionary<string, object>();
+                var observables = new Dictionary<string, object>();
                 foreach (var observable in objects)
                 {
                     if (observable.DisposeInNewScene)
                     {
                         _unLoadLevel.Listen(() => Remove<T>(observable.Uid));
                     }
-                    newValue[observable.Uid] = observable;
+                    observables[observable.Uid] = observable;
                 }
 
-                _typesObservable.Add(typeof(T), newValue);
+                _typesObservable.Add(typeof(T), observables);
             }
         }
 

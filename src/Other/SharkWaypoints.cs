@@ -31,11 +31,11 @@ namespace Other
         private void Create(float radius, int vertices)
         {
             _points = new Vector3[vertices];
-            var cof = (2 * Mathf.PI) / vertices;
+            var angleStep = (2 * Mathf.PI) / vertices;
             for (var i = 0; i < vertices; i++)
             {
-                var value = cof * i;
-                _points[i] = new Vector3(Mathf.Cos(value) * radius, transform.position.y, Mathf.Sin(value) * radius);
+                var angle = angleStep * i;
+                _points[i] = new Vector3(Mathf.Cos(angle) * radius, transform.position.y, Mathf.Sin(angle) * radius);
             }
         }
 

@@ -14,8 +14,8 @@ namespace Installers
 
         void Start()
         {
-            var kOfSize = Screen.width / 1024f;
-            var sizeByWidth = (int)(30 * kOfSize);
+            var scale = Screen.width / 1024f;
+            var sizeByWidth = (int)(30 * scale);
             _upRect = new Rect(0f, 0f, Screen.width, sizeByWidth);
             _downRect = new Rect(0f, Screen.height - sizeByWidth, Screen.width, sizeByWidth);
             _style = new GUIStyle();

@@ -95,8 +95,8 @@ namespace Installers
             Container.BindInstance<DescriptionBase>( _descriptionBase );
             Container.BindInstance( _christmasGifts );
 
-			foreach ( Status.Settings i in _stats )
-				Container.BindInstance( new Status( i ) );
+			foreach ( Status.Settings stat in _stats )
+				Container.BindInstance( new Status( stat ) );
 
 			_stations.Inject( _items );
 		}

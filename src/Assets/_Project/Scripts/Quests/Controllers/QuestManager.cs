@@ -129,9 +129,9 @@ namespace Quests
                     continue;
                 }
 
-                foreach (var questEntry in instance.Conditions)
+                foreach (var conditionEntry in instance.Conditions)
                 {
-                    _statistic.Unlisten(questEntry.Key);
+                    _statistic.Unlisten(conditionEntry.Key);
                 }
 
                 completes.Add(instance.Uid);
@@ -167,8 +167,8 @@ namespace Quests
                 if (!condition.InInventory)
                 {
                     var stat = _statistic.GetLocalEntry(condition.Key);
-                    var percent = stat[condition.ValueKey] - currentCondition.Value;
-                    if (percent < condition.Value)
+                    var progress = stat[condition.ValueKey] - currentCondition.Value;
+                    if (progress < condition.Value)
                     {
                         isSuccess = false;
                     }
@@ -266,18 +266,18 @@ namespace Quests
             _analitics.Event("quest.event.start", data);
         }
 
-        private void Start(string quest)
+        private void Start(string uid)
         {
-            Get(quest).State = QuestState.Start;
-            _signals.Change.Fire(quest);
+            Get(uid).State = QuestState.Start;
+            _signals.Change.Fire(uid);
         }
 
-        private void Finish(string quest)
+        private void Finish(string uid)
         {
-            Get(quest).State = QuestState.Finished;
+            Get(uid).State = QuestState.Finished;
             Debug.Log("[QuestManager] Finish");
             _unregisterInteractable.Fire();
-            _signals.Change.Fire(quest);
+            _signals.Change.Fire(uid);
         }
 
         private void Done(string uid)
@@ -328,27 +328,27 @@ namespace Quests
             }
 
             var questsJson = _service.GetObject<QuestsJson>(QuestProgressEntry);
-            foreach (var q in questsJson.Quests)
+            foreach (var savedQuest in questsJson.Quests)
             {
-                var questDb = _db.Get(q.U);
+                var questDb = _db.Get(savedQuest.U);
                 if (questDb != null)
                 {
-                    var conditions = GetActualCondition(questDb, q);
-                    var entry = new QuestEntry(q.U, q.T, q.S, conditions);
+                    var conditions = GetActualCondition(questDb, savedQuest);
+                    var entry = new QuestEntry(savedQuest.U, savedQuest.T, savedQuest.S, conditions);
                     _quests.Add(entry);
                     _registerInteractable.Fire(questDb.InteractableSelect);
-                    foreach (var questEntry in entry.Conditions)
+                    foreach (var conditionEntry in entry.Conditions)
                     {
-                        _statistic.Listen(questEntry.Key);
+                        _statistic.Listen(conditionEntry.Key);
                     }
                 }
                 else
                 {
-                    var entry = new QuestEntry(q.U, q.T, q.S, new List<ConditionEntry>());
+                    var entry = new QuestEntry(savedQuest.U, savedQuest.T, savedQuest.S, new List<ConditionEntry>());
                     _quests.Add(entry);
-                    foreach (var questEntry in entry.Conditions)
+                    foreach (var conditionEntry in entry.Conditions)
                     {
-                        _statistic.Listen(questEntry.Key);
+                        _statistic.Listen(conditionEntry.Key);
                     }
                 }
             }
@@ -415,9 +415,9 @@ namespace Quests
                 if (!condition.InInventory)
                 {
                     var stat = _statistic.GetLocalEntry(condition.Key);
-                    var percent = stat[condition.ValueKey] - conditionEntry.Value;
-                    steps[i] = new StepProgress(condition.Key, (int) percent, (int) condition.Value,
-                        !(percent < condition.Value));
+                    var progress = stat[condition.ValueKey] - conditionEntry.Value;
+                    steps[i] = new StepProgress(condition.Key, (int) progress, (int) condition.Value,
+                        !(progress < condition.Value));
                 }
                 else
                 {

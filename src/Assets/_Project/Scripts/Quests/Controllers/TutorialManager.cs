@@ -77,9 +77,9 @@ namespace Quests
             _unLoadLevel.Listen(Dispose);
         }
 
-        private void OnStepDone(string obj)
+        private void OnStepDone(string step)
         {
-            if (obj == "Look")
+            if (step == "Look")
             {
                 Start(_currentQuest);
             }
@@ -120,13 +120,12 @@ namespace Quests
 
         public void Load()
         {
-            var listQuests = _questManager.Started;
-            foreach (var entry in listQuests)
+            foreach (var entry in _questManager.Started)
             {
-                var element = _tutorialQuests.FindIndex(f => f == entry.Uid);
-                if (element != -1)
+                var index = _tutorialQuests.FindIndex(f => f == entry.Uid);
+                if (index != -1)
                 {
-                    _currentQuest = element;
+                    _currentQuest = index;
                     return;
                 }
 
@@ -150,14 +149,14 @@ namespace Quests
                 return;
             }
 
-            var tutInx = _service.GetInt("Tutorial.Await.Index");
-            if (tutInx == -1)
+            var awaitIndex = _service.GetInt("Tutorial.Await.Index");
+            if (awaitIndex == -1)
             {
                 return;
             }
 
-            _currentQuest = tutInx;
-            Start(tutInx);
+            _currentQuest = awaitIndex;
+            Start(awaitIndex);
         }
 
         private void Dispose()

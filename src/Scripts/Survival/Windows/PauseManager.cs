@@ -68,12 +68,12 @@ namespace Survival.Windows
 
 	    private void OnGraphics()
 	    {
-		    _view.SetGraphics(_settings.SetGraphics());
+		    _view.SetGraphics(_settings.ToggleGraphics());
 	    }
 
 	    private void OnVibrate()
 	    {
-		    _view.SetVibration(_settings.SetVibration());
+		    _view.SetVibration(_settings.ToggleVibration());
 	    }
 
 	    private void OnClose() {

@@ -113,12 +113,12 @@ namespace Setting.Models
             _settings.Language = (int)_localization.CurrentLanguage;
         }
 
-        public bool SetVibration()
+        public bool ToggleVibration()
         {
             return _settings.Vibration = !_settings.Vibration;
         }
 
-        public bool SetGraphics()
+        public bool ToggleGraphics()
         {
             _settings.CellShader = !_settings.CellShader;
             _graphicsSetting.SetGraphics(_settings.CellShader);

@@ -47,7 +47,7 @@ namespace Statistics
 
         public void Dispose()
         {
-            _localEntries.DrawAllKeys();
+            _localEntries.LogAllKeys();
             _inc.Unlisten(OnInc);
             _add.Unlisten(OnAdd);
         }

@@ -86,7 +86,7 @@ namespace Statistics.Models
             _entries.Clear();
         }
 
-        public void DrawAllKeys()
+        public void LogAllKeys()
         {
             foreach (var keyValuePair in _entries)
             {

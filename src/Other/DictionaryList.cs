@@ -17,7 +17,7 @@ namespace Other
             set { _dictionary[key] = value; }
         }
 
-        public Dictionary<T, List<U>>.KeyCollection Key
+        public Dictionary<T, List<U>>.KeyCollection Keys
         {
             get { return _dictionary.Keys; }
         }
